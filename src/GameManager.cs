@@ -115,15 +115,15 @@ namespace Assets.Game.Scripts{
 			gameTimerManager.Regist((t)=>{
 				UIGame.CheckBestScore(score);
 				gameTime++;
-			},1f);
+			},1f, -1);
 
 			gameTimerManager.Regist((t)=>{
 				Resources.UnloadUnusedAssets();
 			}
-			,64);
+			,64, -1);
 
 			// Every 5 seconds any car far outside the arena is killed.
-			gameTimerManager.Regist(checkPlayerOutMaxBoundary,5f);
+			gameTimerManager.Regist(checkPlayerOutMaxBoundary,5f, -1);
 			
 			//注册道具块
 			ItemManager.Regist();

@@ -47,7 +47,7 @@ namespace Assets.Game.Scripts.GameLogicSystem
                 if(value >= MAX_ANGRY_VALUE && _currentAngryValue < MAX_ANGRY_VALUE)
                 {
                     //愤怒值达到max
-                    AppCore.GetSoundManager.PlayEF(GlobalRes.Instance.Sound_Angry_Begin, 1);
+                    gbb.GetSoundManager.PlayEF(GlobalRes.Instance.Sound_Angry_Begin, 1);
                 }
 
                 _currentAngryValue = value;
@@ -141,7 +141,7 @@ namespace Assets.Game.Scripts.GameLogicSystem
                         // 播放爆炸效果
                         GameObject.Instantiate(GlobalRes.Instance.Effect_AngryExplosion, GameManager.Instance.person.controller.myRigidbody.position, Quaternion.identity);
                         //愤怒爆炸音效
-                        AppCore.GetSoundManager.PlayEF(GlobalRes.Instance.Sound_Angry_Explosion, 1);
+                        gbb.GetSoundManager.PlayEF(GlobalRes.Instance.Sound_Angry_Explosion, 1);
                         //游戏镜头抖动
                         GameManager.Instance.mapManager.cameraManager.Shake(2f);
                     });

@@ -297,7 +297,7 @@ namespace Assets.Game.Scripts.UI
                         pan_Menu.SetActive(false);
                         GameManager.Instance.Play();
                     }
-                }, 1);
+                }, 1, -1);
             }
         }
 

@@ -52,7 +52,7 @@ namespace Assets.Game.Scripts.UI
                     t.state = ELROREL.Core.Manager.TimerStateType.Stop;
                     setFail();
                 }
-            }, 1);
+            }, 1, -1);
         }
 
         public void Reset(System.Action success, System.Action fail)

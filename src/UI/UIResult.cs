@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using ELROREL.Core.Manager;
 using ELROREL.Core.Tool;
-using ELROREL.Core.gbb;
+using static ELROREL.Core.gbb;
 using Assets.Game.Scripts.Data;
 using Assets.Game.Scripts.Map;
 

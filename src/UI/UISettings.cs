@@ -1,7 +1,7 @@
 using UnityEngine;
 using ELROREL.Core.Manager;
 using ELROREL.Core.Tool;
-using ELROREL.Core.gbb;
+using static ELROREL.Core.gbb;
 using Assets.Game.Scripts.Data;
 
 namespace Assets.Game.Scripts.UI

@@ -1,11 +1,9 @@
 using UnityEngine;
 using ELROREL.Core.Manager;
 using ELROREL.Core.Tool;
-using ELROREL.Core.gbb;
+using static ELROREL.Core.gbb;
 using Assets.Game.Scripts.Data;
 using Assets.Game.Scripts.Player;
-using Assets.Game.Scripts.ObjectPool;
-using Assets.Game.Scripts.Timing;
 using Assets.Game.Scripts.Map;
 using Assets.Game.Scripts.Moudel;
 

@@ -8,6 +8,7 @@ using Assets.Game.Scripts.LANGame.LANMap;
 using Assets.Game.Scripts.UI;
 
 namespace Assets.Game.Scripts.LANGame.LANPlayer {
+	using Debug = UnityEngine.Debug;
 	[RequireComponent (typeof (NetworkTransform))]
 	[AddComponentMenu ("Game/LANGame/LANPlayer/LANPlayerObject")]
 	public class LANPlayerObject : NetworkBehaviour {

@@ -1,0 +1,10 @@
+namespace Assets.Game.Scripts
+{
+    public enum GameFlow
+    {
+        Init,
+        Start,
+        Game,
+        Over
+    }
+}

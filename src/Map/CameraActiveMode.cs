@@ -1,0 +1,10 @@
+namespace Assets.Game.Scripts.Map
+{
+    public enum CameraActiveMode
+    {
+        None,
+        RotateAround,
+        FollowPlayer,
+        CloseObservation
+    }
+}

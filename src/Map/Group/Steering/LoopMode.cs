@@ -1,0 +1,8 @@
+namespace Assets.Game.Scripts.Map.Group.Steering
+{
+    public enum LoopMode
+    {
+        Loop,
+        PingPong
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.Game.Scripts.Player
+{
+    public struct ControlInfo
+    {
+        public float steering;
+        public float forward;
+    }
+}

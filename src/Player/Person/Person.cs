@@ -1,0 +1,73 @@
+using UnityEngine;
+using Assets.Game.Scripts.Buff;
+
+namespace Assets.Game.Scripts.Player.Person
+{
+    /// <summary>
+    /// The player's car, driven by the HUD's direction keys.
+    /// </summary>
+    [AddComponentMenu("Game/Player/Person")]
+    public class Person : PlayerObject
+    {
+        public static bool KEY_LEFT;
+        public static bool KEY_RIGHT;
+        public static bool KEY_UP;
+        public static bool KEY_DOWN;
+
+        public static void ResetKey()
+        {
+            KEY_LEFT = false;
+            KEY_RIGHT = false;
+            KEY_UP = false;
+            KEY_DOWN = false;
+        }
+
+        public override void Init()
+        {
+        }
+
+        public override void FixedTick(float deltaTime)
+        {
+            runControl(getControlInfo());
+        }
+
+        public override void SetCollisionEnter(Collision col)
+        {
+        }
+
+        /// <summary>
+        /// Left wins over right and up over down; under Reverse the keys act as their opposites.
+        /// </summary>
+        private ControlInfo getControlInfo()
+        {
+            bool isReverse = GetBuffType() == BuffType.Reverse;
+            bool left = isReverse ? KEY_RIGHT : KEY_LEFT;
+            bool right = isReverse ? KEY_LEFT : KEY_RIGHT;
+            bool up = isReverse ? KEY_DOWN : KEY_UP;
+            bool down = isReverse ? KEY_UP : KEY_DOWN;
+            ControlInfo ci = new ControlInfo();
+            if (left)
+                ci.steering = -currentSteeringForce;
+            else if (right)
+                ci.steering = currentSteeringForce;
+            if (up)
+                ci.forward = currentForwardForce;
+            else if (down)
+                ci.forward = currentBackwardForce;
+            return ci;
+        }
+
+        /// <summary>
+        /// Forces apply only on the ground and below the speed and turn-rate caps.
+        /// </summary>
+        private void runControl(ControlInfo ci)
+        {
+            if (!isOnTheGround) return;
+            Rigidbody body = controller.myRigidbody;
+            if (body.velocity.sqrMagnitude < maxSQRVelocity && !Mathf.Approximately(ci.forward, 0))
+                body.AddRelativeForce(Vector3.forward * ci.forward);
+            if (Mathf.Abs(body.angularVelocity.y) < maxSteeringVelocity && !Mathf.Approximately(ci.steering, 0))
+                body.AddRelativeTorque(Vector3.up * ci.steering);
+        }
+    }
+}

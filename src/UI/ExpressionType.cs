@@ -1,0 +1,9 @@
+namespace Assets.Game.Scripts.UI
+{
+    public enum ExpressionType
+    {
+        Bored,
+        Angry,
+        Panic
+    }
+}

@@ -1,0 +1,75 @@
+// Stand-in for the Google Mobile Ads service (GoogleMobileAds.Api): no ad is ever filled unless a test sets Fill.
+using System;
+
+namespace GoogleMobileAds.Api
+{
+    // Stand-in only, not SDK API: tests set Fill = true to make later ad requests load; nothing else sets it.
+    public static class AdService
+    {
+        public static bool Fill;
+
+        internal static bool Load(object sender, EventHandler<EventArgs> onLoaded, EventHandler<AdFailedToLoadEventArgs> onFailed)
+        {
+            if (Fill)
+            {
+                onLoaded?.Invoke(sender, EventArgs.Empty);
+                return true;
+            }
+            onFailed?.Invoke(sender, new AdFailedToLoadEventArgs { Message = "no fill" });
+            return false;
+        }
+    }
+
+    public class AdRequest
+    {
+        public const string TestDeviceSimulator = "SIMULATOR";
+
+        private AdRequest()
+        {
+        }
+
+        public class Builder
+        {
+            public Builder AddTestDevice(string deviceId)
+            {
+                return this;
+            }
+
+            public AdRequest Build()
+            {
+                return new AdRequest();
+            }
+        }
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize Banner = new AdSize(320, 50);
+
+        public AdSize(int width, int height)
+        {
+            Width = width;
+            Height = height;
+        }
+
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+    }
+
+    public enum AdPosition
+    {
+        Top,
+        Bottom,
+        TopLeft,
+        TopRight,
+        BottomLeft,
+        BottomRight,
+        Center,
+    }
+
+    public class Reward : EventArgs
+    {
+        public string Type { get; set; }
+        public double Amount { get; set; }
+    }
+}

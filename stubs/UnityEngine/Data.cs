@@ -1,0 +1,150 @@
+// Stand-in for Unity's PlayerPrefs (a JSON file) and JsonUtility (System.Text.Json over public fields).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class PlayerPrefs
+    {
+        public static string FilePath = Path.Combine(AppContext.BaseDirectory, "playerprefs.json");
+
+        private static Dictionary<string, object> _values;
+        private static string _loadedPath;
+
+        private static Dictionary<string, object> values
+        {
+            get
+            {
+                if (_values == null || _loadedPath != FilePath)
+                {
+                    _loadedPath = FilePath;
+                    _values = new Dictionary<string, object>();
+                    try
+                    {
+                        if (File.Exists(FilePath))
+                        {
+                            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(FilePath)))
+                            {
+                                foreach (JsonProperty p in doc.RootElement.EnumerateObject())
+                                {
+                                    if (p.Value.ValueKind == JsonValueKind.String)
+                                    {
+                                        _values[p.Name] = p.Value.GetString();
+                                    }
+                                    else if (p.Value.TryGetInt32(out int i))
+                                    {
+                                        _values[p.Name] = i;
+                                    }
+                                    else if (p.Value.ValueKind == JsonValueKind.Number)
+                                    {
+                                        _values[p.Name] = (float)p.Value.GetDouble();
+                                    }
+                                }
+                            }
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogWarning("PlayerPrefs: cannot read " + FilePath + ": " + e.Message);
+                    }
+                }
+                return _values;
+            }
+        }
+
+        private static T get<T>(string key, T defaultValue)
+        {
+            return values.TryGetValue(key, out object v) && v is T t ? t : defaultValue;
+        }
+
+        public static string GetString(string key, string defaultValue = "")
+        {
+            return get(key, defaultValue);
+        }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            return get(key, defaultValue);
+        }
+
+        public static float GetFloat(string key, float defaultValue = 0f)
+        {
+            return values.TryGetValue(key, out object v) && v is int i ? i : get(key, defaultValue);
+        }
+
+        public static void SetString(string key, string value)
+        {
+            values[key] = value;
+        }
+
+        public static void SetInt(string key, int value)
+        {
+            values[key] = value;
+        }
+
+        public static void SetFloat(string key, float value)
+        {
+            values[key] = value;
+        }
+
+        public static bool HasKey(string key)
+        {
+            return values.ContainsKey(key);
+        }
+
+        public static void DeleteKey(string key)
+        {
+            values.Remove(key);
+        }
+
+        public static void DeleteAll()
+        {
+            values.Clear();
+        }
+
+        public static void Save()
+        {
+            string dir = Path.GetDirectoryName(FilePath);
+            if (!string.IsNullOrEmpty(dir))
+            {
+                Directory.CreateDirectory(dir);
+            }
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(values, JsonUtility._options));
+        }
+    }
+
+    public static class JsonUtility
+    {
+        internal static readonly JsonSerializerOptions _options = new JsonSerializerOptions
+        {
+            IncludeFields = true,
+            IgnoreReadOnlyProperties = true,
+            Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
+        };
+
+        private static readonly JsonSerializerOptions _pretty = new JsonSerializerOptions(_options) { WriteIndented = true };
+
+        public static string ToJson(object obj)
+        {
+            return ToJson(obj, false);
+        }
+
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            return obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? _pretty : _options);
+        }
+
+        public static T FromJson<T>(string json)
+        {
+            return JsonSerializer.Deserialize<T>(json, _options);
+        }
+
+        public static object FromJson(string json, Type type)
+        {
+            return JsonSerializer.Deserialize(json, type, _options);
+        }
+    }
+}
