@@ -2,7 +2,7 @@ namespace Assets.Game.Scripts
 {
     public enum GameFlow
     {
-        Init,
+        Init = 1,
         Start,
         Game,
         Over

@@ -3,7 +3,9 @@ using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
+    [SerializeField]
     private bool _isEnabled = true;
+    [SerializeField]
     private string _normalSprite;
 
     public bool isEnabled

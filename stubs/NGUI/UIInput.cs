@@ -8,6 +8,7 @@ public class UIInput : MonoBehaviour
 
     public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
+    [SerializeField]
     private string _value = "";
 
     public string value

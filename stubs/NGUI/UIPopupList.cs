@@ -9,6 +9,7 @@ public class UIPopupList : MonoBehaviour
     public List<string> items = new List<string>();
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
+    [SerializeField]
     private string _value;
 
     public string value

@@ -3,6 +3,7 @@ using UnityEngine;
 
 public class UIWidget : MonoBehaviour
 {
+    [SerializeField]
     private Color _color = Color.white;
 
     public Color color
@@ -34,6 +35,7 @@ public class UIWidget : MonoBehaviour
 
 public class UILabel : UIWidget
 {
+    [SerializeField]
     private string _text = "";
 
     public string text

@@ -28,6 +28,5 @@ namespace UnityEngine
             Vector3 closest = new Vector3(Mathf.Clamp(point.x, lo.x, hi.x), Mathf.Clamp(point.y, lo.y, hi.y), Mathf.Clamp(point.z, lo.z, hi.z));
             return (closest - point).sqrMagnitude;
         }
-
     }
 }

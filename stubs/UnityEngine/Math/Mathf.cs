@@ -45,6 +45,5 @@ namespace UnityEngine
         {
             return a + (b - a) * Clamp01(t);
         }
-
     }
 }

@@ -47,6 +47,5 @@ namespace UnityEngine
             }
             return layer;
         }
-
     }
 }
