@@ -383,7 +383,8 @@ namespace Example
             return sb.ToString();
         }
 
-        // Active labels (name=text), sprites (name[sprite]) and pressable objects of a screen.
+        // Active labels (name=text), sprites (name[sprite]), markers (<name>), text fields (name=[value]) and
+        // pressable objects of a screen.
         private static void describe(Transform t, List<string> parts, List<string> buttons)
         {
             GameObject go = t.gameObject;
@@ -400,6 +401,11 @@ namespace Example
             if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
             {
                 parts.Add(go.name + "[" + sprite.spriteName + "]");
+            }
+            string n = go.name;
+            if (label == null && (sprite == null || string.IsNullOrEmpty(sprite.spriteName)) && (n.StartsWith("gam_") || n.StartsWith("eff_") || n.StartsWith("guid_") || n.StartsWith("spr_")))
+            {
+                parts.Add("<" + n + ">");
             }
             UIInput input = go.GetComponent<UIInput>();
             if (input != null)
