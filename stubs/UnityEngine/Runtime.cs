@@ -107,8 +107,19 @@ namespace UnityEngine
         public static void LogException(Exception exception)
         {
             Console.Error.WriteLine("Exception: " + exception);
+            if (Application.logMessageReceived != null)
+            {
+                Application.logMessageReceived(exception.Message, exception.StackTrace, LogType.Exception);
+            }
         }
     }
+
+    public enum LogType
+    {
+        Error, Assert, Warning, Log, Exception
+    }
+
+    public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
     public enum SystemLanguage
     {
@@ -121,6 +132,8 @@ namespace UnityEngine
 
     public static class Application
     {
+        public static LogCallback logMessageReceived;
+
         public static SystemLanguage systemLanguage
         {
             get
