@@ -134,17 +134,7 @@ namespace Assets.Game.Scripts.Player.Computer
                 ci.steering = -ci.steering;
                 ci.forward = currentBackwardForce;
             }
-            runControl(ci);
-        }
-
-        private void runControl(ControlInfo ci)
-        {
-            if (!isOnTheGround) return;
-            Rigidbody body = controller.myRigidbody;
-            if (body.velocity.sqrMagnitude < maxSQRVelocity && !Mathf.Approximately(ci.forward, 0))
-                body.AddRelativeForce(Vector3.forward * ci.forward);
-            if (Mathf.Abs(body.angularVelocity.y) < maxSteeringVelocity && !Mathf.Approximately(ci.steering, 0))
-                body.AddRelativeTorque(Vector3.up * ci.steering);
+            Person.Person.RunControl(this, ci);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Assets.Game.Scripts.Player.Person
 
         public override void FixedTick(float deltaTime)
         {
-            runControl(getControlInfo());
+            RunControl(this, getControlInfo());
         }
 
         public override void SetCollisionEnter(Collision col)
@@ -58,15 +58,16 @@ namespace Assets.Game.Scripts.Player.Person
         }
 
         /// <summary>
-        /// Forces apply only on the ground and below the speed and turn-rate caps.
+        /// Forces apply only on the ground and below the speed and turn-rate caps; computer cars drive
+        /// through it too.
         /// </summary>
-        private void runControl(ControlInfo ci)
+        public static void RunControl(PlayerObject player, ControlInfo ci)
         {
-            if (!isOnTheGround) return;
-            Rigidbody body = controller.myRigidbody;
-            if (body.velocity.sqrMagnitude < maxSQRVelocity && !Mathf.Approximately(ci.forward, 0))
+            if (!player.isOnTheGround) return;
+            Rigidbody body = player.controller.myRigidbody;
+            if (body.velocity.sqrMagnitude < player.maxSQRVelocity && !Mathf.Approximately(ci.forward, 0))
                 body.AddRelativeForce(Vector3.forward * ci.forward);
-            if (Mathf.Abs(body.angularVelocity.y) < maxSteeringVelocity && !Mathf.Approximately(ci.steering, 0))
+            if (Mathf.Abs(body.angularVelocity.y) < player.maxSteeringVelocity && !Mathf.Approximately(ci.steering, 0))
                 body.AddRelativeTorque(Vector3.up * ci.steering);
         }
     }
