@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using System.Linq;
+using Assets.Game.Scripts;
+using Assets.Game.Scripts.LANGame;
+using Assets.Game.Scripts.LANGame.LANPlayer;
+using UnityEngine;
+using UnityEngine.Networking;
+using Xunit;
+
+namespace Tests
+{
+    public abstract class LanTestBase : GameTest
+    {
+        protected static LANPlayerObject me
+        {
+            get { return LANGameManager.players.First(p => p.isLocalPlayer); }
+        }
+
+        protected static LANPlayerObject car(string nickname)
+        {
+            return LANGameManager.players.First(p => p.nickname == nickname);
+        }
+
+        protected static string openLanScreen()
+        {
+            return Do("press but_Multiplayer", "wait 3", "press but_OK");
+        }
+
+        protected void hostMatch(params string[] peers)
+        {
+            Boot();
+            openLanScreen();
+            Do("press but_Create", "wait 2");
+            foreach (string peer in peers)
+            {
+                Do("peer join " + peer);
+            }
+            Do("wait 1");
+        }
+    }
+
+    public class LanTests : LanTestBase
+    {
+        [Fact]
+        public void BrowseListsAnOfferedGameAndPressingItJoinsItsRunningMatchUntilExit()
+        {
+            Boot();
+            string lobby = Do("press but_Multiplayer", "wait 3", "show");
+            Assert.Contains("scene lobby", lobby);
+            Assert.Contains("lab_InfoPanelTitle=", lobby);
+            Assert.DoesNotContain("lab_InfoPanelTitle=", Do("press but_OK", "show"));
+            Assert.Contains("lab_Address=\"Alice\"", Do("peer host Alice", "wait 1", "show"));
+            string match = Do("press Alice", "wait 2", "show");
+            Assert.Contains("scene lan_arena", match);
+            Assert.Contains("UILANGame:", match);
+            Assert.Equal(data.nickname, me.nickname);
+            Assert.True(car("Alice").active);
+            Assert.Equal(GameFlow.Game, LANGameManager.Instance.flow);
+            Assert.InRange(LANGameManager.GetGameTime(), 170, 179);
+            string menu = Do("press but_Exit", "wait 2", "show");
+            Assert.Contains("scene arena", menu);
+            Assert.Contains("UIStart:", menu);
+            Assert.False(NetworkServer.active || NetworkClient.active);
+        }
+
+        [Fact]
+        public void CreateHostsAndBroadcastsAndAJoinedDeviceGetsANamedCarWhileTheArrowsDriveYours()
+        {
+            hostMatch("Bob");
+            string shown = Do("show");
+            Assert.Contains("scene lan_arena", shown);
+            Assert.True(LANNetwork.Instance.discovery.hook.isServer);
+            Assert.Contains("lab_Players=\"" + data.nickname + "  0 / Bob  0\"", shown);
+            Assert.InRange(LANGameManager.GetGameTime(), 170, 179);
+            Assert.True(car("Bob").active);
+            Assert.True(me.active);
+            Vector3 start = me.transform.position;
+            Do("hold but_Up", "wait 1");
+            Assert.True(me.keyUp);
+            Do("release but_Up");
+            Assert.False(me.keyUp);
+            Assert.True(Vector3.Distance(start, me.transform.position) > 1f);
+        }
+
+        [Fact]
+        public void TestLogsAwakeBeforeStartAndTheLobbyOverlayShowsPrefabsAndNetworkState()
+        {
+            StringWriter log = new StringWriter();
+            TextWriter stderr = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                Boot();
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
+            int awake = log.ToString().IndexOf("[Test]: Awake");
+            Assert.True(awake >= 0);
+            Assert.True(log.ToString().IndexOf("[Test]: Start") > awake);
+            string lobby = Do("press but_Multiplayer", "wait 3", "show");
+            Assert.Contains("overlay: RegisterPrefab " + GlobalRes.Instance.LAN_Cars.Length + " | Server active = False | Client active = False", lobby);
+            Assert.Contains("Server active = True | Client active = True", Do("press but_OK", "press but_Create", "wait 2", "show"));
+        }
+    }
+}
