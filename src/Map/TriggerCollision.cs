@@ -15,14 +15,8 @@ namespace Assets.Game.Scripts.Map
 
         public void CreateEffect(Controller controller)
         {
-            if (prefab_Effect != null)
-            {
-                Instantiate(prefab_Effect, controller.myTransform.position, Quaternion.identity);
-            }
-            if (sound_Effect != null)
-            {
-                gbb.GetSoundManager.PlayEF(sound_Effect);
-            }
+            Instantiate(prefab_Effect, controller.myTransform.position, Quaternion.identity);
+            gbb.GetSoundManager.PlayEF(sound_Effect);
         }
     }
 }
