@@ -261,22 +261,5 @@ namespace Tests
             Do("wait 1.2");
             Assert.True(game.gameTime > time);
         }
-
-        [Fact]
-        public void FallingOutCostsALifeAndRespawnsOnTheFreePointAfter2s()
-        {
-            Play();
-            Calm();
-            Drop(person);
-            string shown = Do("wait 3", "show");
-            Assert.Equal(2, game.life);
-            Assert.Equal(1, data.deaths);
-            Assert.False(person.gameObject.activeSelf);
-            Assert.Contains("spr_heart1[heart]", shown);
-            Assert.DoesNotContain("spr_heart2[heart]", shown);
-            Do("wait 2");
-            Assert.True(person.gameObject.activeSelf);
-            Assert.True(Flat(At(person), game.mapManager.brushPlayerPoints[0].position) < 0.5f);
-        }
     }
 }

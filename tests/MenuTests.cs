@@ -93,6 +93,7 @@ namespace Tests
             StartMatch(d => d.gold = 150);
             FallOut();
             Assert.Equal(2, game.life);
+            Assert.Equal(1, data.deaths);
             Assert.DoesNotContain("spr_heart2", Do("show"));
             Do("wait 2");
             Assert.True(game.person.gameObject.activeSelf);
