@@ -12,11 +12,6 @@ public class EventDelegate
         _callback = call;
     }
 
-    public bool isValid
-    {
-        get { return _callback != null; }
-    }
-
     public bool Execute()
     {
         if (_callback == null)

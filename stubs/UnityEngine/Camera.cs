@@ -6,18 +6,9 @@ namespace UnityEngine
         [SerializeField] private float _fieldOfView = 60f;
         [SerializeField] private bool _orthographic;
         [SerializeField] private float _orthographicSize = 5f;
-        [SerializeField] private float _nearClipPlane = 0.3f;
-        [SerializeField] private float _farClipPlane = 1000f;
-        [SerializeField] private float _depth;
-        [SerializeField] private int _cullingMask = -1;
 
-        public float fieldOfView { get { return _fieldOfView; } set { _fieldOfView = value; } }
         public bool orthographic { get { return _orthographic; } set { _orthographic = value; } }
         public float orthographicSize { get { return _orthographicSize; } set { _orthographicSize = value; } }
-        public float nearClipPlane { get { return _nearClipPlane; } set { _nearClipPlane = value; } }
-        public float farClipPlane { get { return _farClipPlane; } set { _farClipPlane = value; } }
-        public float depth { get { return _depth; } set { _depth = value; } }
-        public int cullingMask { get { return _cullingMask; } set { _cullingMask = value; } }
         public float aspect { get { return Screen.width / (float)Screen.height; } }
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }

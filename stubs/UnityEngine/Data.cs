@@ -65,44 +65,9 @@ namespace UnityEngine
             return get(key, defaultValue);
         }
 
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            return get(key, defaultValue);
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return values.TryGetValue(key, out object v) && v is int i ? i : get(key, defaultValue);
-        }
-
         public static void SetString(string key, string value)
         {
             values[key] = value;
-        }
-
-        public static void SetInt(string key, int value)
-        {
-            values[key] = value;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            values[key] = value;
-        }
-
-        public static bool HasKey(string key)
-        {
-            return values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            values.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            values.Clear();
         }
 
         public static void Save()
@@ -140,11 +105,6 @@ namespace UnityEngine
         public static T FromJson<T>(string json)
         {
             return JsonSerializer.Deserialize<T>(json, _options);
-        }
-
-        public static object FromJson(string json, Type type)
-        {
-            return JsonSerializer.Deserialize(json, type, _options);
         }
     }
 }

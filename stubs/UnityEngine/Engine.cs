@@ -132,16 +132,6 @@ namespace UnityEngine
             _scenes[name] = build;
         }
 
-        internal static string sceneName(int index)
-        {
-            return index >= 0 && index < _sceneOrder.Count ? _sceneOrder[index] : null;
-        }
-
-        internal static int sceneIndex(string name)
-        {
-            return _sceneOrder.IndexOf(name);
-        }
-
         internal static void loadScene(string name)
         {
             _pendingScene = name;

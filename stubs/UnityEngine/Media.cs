@@ -8,14 +8,6 @@ namespace UnityEngine
         public float length { get; set; } = 1f;
     }
 
-    public class Texture : Object
-    {
-    }
-
-    public class Texture2D : Texture
-    {
-    }
-
     public class Shader : Object
     {
         private static readonly Dictionary<string, Shader> _Found = new Dictionary<string, Shader>();
@@ -72,14 +64,6 @@ namespace UnityEngine
     {
         private Material _material;
 
-        public bool enabled = true;
-
-        public Material sharedMaterial
-        {
-            get { return _material; }
-            set { _material = value; }
-        }
-
         public Material material
         {
             get
@@ -99,10 +83,6 @@ namespace UnityEngine
     {
     }
 
-    public class SkinnedMeshRenderer : Renderer
-    {
-    }
-
     public class AudioListener : Behaviour
     {
         public static float volume = 1f;
@@ -116,7 +96,6 @@ namespace UnityEngine
         private double _endTime;
 
         public AudioClip clip;
-        public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
 
@@ -159,38 +138,12 @@ namespace UnityEngine
     {
         private string _current;
 
-        public string currentClipName
-        {
-            get { return _current; }
-        }
-
         public bool isPlaying
         {
             get { return _current != null; }
         }
 
-        public bool IsPlaying(string name)
-        {
-            return _current == name;
-        }
-
-        public bool Play()
-        {
-            return Play("default");
-        }
-
-        public bool Play(string animation)
-        {
-            _current = animation;
-            return true;
-        }
-
         public void CrossFade(string animation)
-        {
-            _current = animation;
-        }
-
-        public void CrossFade(string animation, float fadeLength)
         {
             _current = animation;
         }
@@ -199,28 +152,14 @@ namespace UnityEngine
         {
             _current = null;
         }
-
-        public void Stop(string name)
-        {
-            if (_current == name)
-            {
-                _current = null;
-            }
-        }
     }
 
     public class Animator : Behaviour
     {
         private readonly List<KeyValuePair<string, KeyValuePair<float, string>>> _events = new List<KeyValuePair<string, KeyValuePair<float, string>>>();
-        private string _state;
         private int _playCount;
 
         public float speed = 1f;
-
-        public string currentStateName
-        {
-            get { return _state; }
-        }
 
         public void AddEvent(string stateName, float time, string functionName)
         {
@@ -234,7 +173,6 @@ namespace UnityEngine
 
         public void Play(string stateName, int layer)
         {
-            _state = stateName;
             int play = ++_playCount;
             foreach (KeyValuePair<string, KeyValuePair<float, string>> e in _events)
             {
@@ -257,16 +195,10 @@ namespace UnityEngine
     {
         private bool _playing;
         private float _startSize = 1f;
-        private Burst[] _bursts = new Burst[0];
 
         public bool isPlaying
         {
             get { return _playing; }
-        }
-
-        public bool isStopped
-        {
-            get { return !_playing; }
         }
 
         public MainModule main
@@ -276,7 +208,7 @@ namespace UnityEngine
 
         public EmissionModule emission
         {
-            get { return new EmissionModule(this); }
+            get { return new EmissionModule(); }
         }
 
         public void Play()
@@ -335,14 +267,8 @@ namespace UnityEngine
 
         public struct Burst
         {
-            public float time;
-            public short minCount;
-            public short maxCount;
-
             public Burst(float time, short count)
             {
-                this.time = time;
-                minCount = maxCount = count;
             }
         }
 
@@ -364,16 +290,8 @@ namespace UnityEngine
 
         public struct EmissionModule
         {
-            private readonly ParticleSystem _system;
-
-            internal EmissionModule(ParticleSystem system)
-            {
-                _system = system;
-            }
-
             public void SetBursts(Burst[] bursts)
             {
-                _system._bursts = (Burst[])bursts.Clone();
             }
         }
     }

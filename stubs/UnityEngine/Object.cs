@@ -81,31 +81,6 @@ namespace UnityEngine
             return (object)o != null && !o._destroyed;
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Engine.instantiate(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Engine.instantiate(original, null, false, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Engine.instantiate(original, parent, false, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Engine.instantiate(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Engine.instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Engine.instantiate(original, null, false, null, null);
@@ -116,24 +91,9 @@ namespace UnityEngine
             return (T)Engine.instantiate(original, null, false, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Engine.instantiate(original, parent, false, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Engine.instantiate(original, parent, false, null, null);
-        }
-
         public static void Destroy(Object obj)
         {
             Engine.destroyLater(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            Engine.destroyLater(obj, t);
         }
 
         public static void DestroyImmediate(Object obj)
@@ -186,10 +146,6 @@ namespace UnityEngine
 
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             _name = name;
@@ -199,22 +155,9 @@ namespace UnityEngine
             Engine.register(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
-        }
-
         public Transform transform
         {
             get { return _transform; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public string tag
@@ -300,12 +243,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> list = new List<T>();
@@ -351,16 +288,6 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessage(string methodName)
-        {
-            Engine.sendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            Engine.sendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver);
-        }
-
         public void SendMessage(string methodName, SendMessageOptions options)
         {
             Engine.sendMessage(this, methodName, null, false, options);
@@ -371,56 +298,5 @@ namespace UnityEngine
             Engine.sendMessage(this, methodName, value, true, options);
         }
 
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.SceneObjects)
-            {
-                if (go.activeInHierarchy && (go._name == name || (name.Contains("/") && pathOf(go).EndsWith(name))))
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
-        private static string pathOf(GameObject go)
-        {
-            string path = go._name;
-            for (Transform t = go._transform._parent; t != null; t = t._parent)
-            {
-                path = t._gameObject._name + "/" + path;
-            }
-            return "/" + path;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.SceneObjects)
-            {
-                if (go._tag == tag && go.activeInHierarchy)
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Engine.SceneObjects)
-            {
-                if (go._tag == tag && go.activeInHierarchy)
-                {
-                    list.Add(go);
-                }
-            }
-            return list.ToArray();
-        }
     }
 }

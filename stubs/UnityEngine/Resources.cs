@@ -1,4 +1,4 @@
-// Stand-in for Unity's Resources: host-registered assets, text files from the output's Resources/ folder, blank placeholder prefabs.
+// Stand-in for Unity's Resources: text files from the output's Resources/ folder, blank placeholder prefabs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,31 +9,16 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        private static readonly Dictionary<string, Object> _registered = new Dictionary<string, Object>();
         private static readonly Dictionary<string, Object> _cache = new Dictionary<string, Object>();
-
-        public static void Register(string path, Object asset)
-        {
-            _registered[path] = asset;
-        }
 
         public static T Load<T>(string path) where T : Object
         {
             return Load(path, typeof(T)) as T;
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         public static Object Load(string path, Type type)
         {
-            if (_registered.TryGetValue(path, out Object asset) && asset && type.IsInstanceOfType(asset))
-            {
-                return asset;
-            }
-            if (_cache.TryGetValue(type.Name + ":" + path, out asset) && asset)
+            if (_cache.TryGetValue(type.Name + ":" + path, out Object asset) && asset)
             {
                 return asset;
             }
@@ -61,7 +46,6 @@ namespace UnityEngine
 
         internal static void reset()
         {
-            _registered.Clear();
             _cache.Clear();
         }
 
@@ -126,29 +110,11 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone
-        {
-            get { return true; }
-        }
-
-        public float progress
-        {
-            get { return 1f; }
-        }
     }
 
     public class TextAsset : Object
     {
         private readonly byte[] _bytes;
-
-        public TextAsset() : this("")
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            _bytes = System.Text.Encoding.UTF8.GetBytes(text ?? "");
-        }
 
         internal TextAsset(byte[] bytes)
         {
@@ -158,15 +124,6 @@ namespace UnityEngine
         public byte[] bytes
         {
             get { return (byte[])_bytes.Clone(); }
-        }
-
-        public string text
-        {
-            get
-            {
-                string s = System.Text.Encoding.UTF8.GetString(_bytes);
-                return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
-            }
         }
     }
 }

@@ -15,12 +15,9 @@ namespace UnityEngine.AI
         public NavMeshPath()
         {
             status = NavMeshPathStatus.PathInvalid;
-            corners = new Vector3[0];
         }
 
         public NavMeshPathStatus status { get; internal set; }
-        public Vector3[] corners { get; internal set; }
-
     }
 
     public static class NavMesh
@@ -44,7 +41,6 @@ namespace UnityEngine.AI
         public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
         {
             path.status = NavMeshPathStatus.PathInvalid;
-            path.corners = new Vector3[0];
             bool onSource = false;
             bool onTarget = false;
             foreach (Bounds area in _Areas)
@@ -54,7 +50,6 @@ namespace UnityEngine.AI
                 if (source && target)
                 {
                     path.status = NavMeshPathStatus.PathComplete;
-                    path.corners = new Vector3[] { sourcePosition, targetPosition };
                     return true;
                 }
                 onSource |= source;
@@ -63,7 +58,6 @@ namespace UnityEngine.AI
             if (onSource && onTarget)
             {
                 path.status = NavMeshPathStatus.PathPartial;
-                path.corners = new Vector3[] { sourcePosition };
                 return true;
             }
             return false;

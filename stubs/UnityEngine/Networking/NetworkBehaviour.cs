@@ -38,19 +38,9 @@ namespace UnityEngine.Networking
             get { return identity.isServer; }
         }
 
-        public bool isClient
-        {
-            get { return identity.isClient; }
-        }
-
         public bool isLocalPlayer
         {
             get { return identity.isLocalPlayer; }
-        }
-
-        public NetworkInstanceId netId
-        {
-            get { return identity.netId; }
         }
 
         protected uint syncVarDirtyBits

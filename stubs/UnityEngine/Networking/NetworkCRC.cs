@@ -1,15 +1,10 @@
-// Stand-in for UNet's NetworkCRC (keeps the registered script names and their channels).
-using System.Collections.Generic;
-
+// Stand-in for UNet's NetworkCRC (script registration has nothing to check in one process).
 namespace UnityEngine.Networking
 {
     public class NetworkCRC
     {
-        private static readonly Dictionary<string, int> _Scripts = new Dictionary<string, int>();
-
         public static void RegisterBehaviour(string name, int channel)
         {
-            _Scripts[name] = channel;
         }
     }
 }

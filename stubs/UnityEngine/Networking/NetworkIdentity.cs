@@ -30,11 +30,6 @@ namespace UnityEngine.Networking
             get { return NetworkServer.active; }
         }
 
-        public bool isClient
-        {
-            get { return NetworkClient.active; }
-        }
-
         public bool isLocalPlayer
         {
             get { return _isLocalPlayer; }

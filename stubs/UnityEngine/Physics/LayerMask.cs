@@ -15,8 +15,6 @@ namespace UnityEngine
 
         [SerializeField] private int _mask;
 
-        public int value { get { return _mask; } set { _mask = value; } }
-
         public static implicit operator int(LayerMask mask)
         {
             return mask._mask;

@@ -254,12 +254,9 @@ namespace UnityEngine
                 }
                 Bounds b = c.bounds;
                 float enter;
-                int axis;
-                if (slab(b, origin, d, out enter, out axis) && enter <= maxDistance)
+                if (slab(b, origin, d, out enter) && enter <= maxDistance)
                 {
-                    Vector3 normal = Vector3.zero;
-                    normal[axis] = d[axis] > 0f ? -1f : 1f;
-                    hits.Add(new RaycastHit(c, origin + d * enter, normal, enter));
+                    hits.Add(new RaycastHit(c, enter));
                 }
             }
             hits.Sort((x, y) => x.distance.CompareTo(y.distance));
@@ -267,10 +264,9 @@ namespace UnityEngine
         }
 
         // Entry distance of a ray into a box; a ray starting inside the box does not hit it.
-        private static bool slab(Bounds b, Vector3 origin, Vector3 d, out float enter, out int axis)
+        private static bool slab(Bounds b, Vector3 origin, Vector3 d, out float enter)
         {
             enter = float.NegativeInfinity;
-            axis = 0;
             float exit = float.PositiveInfinity;
             Vector3 min = b.min;
             Vector3 max = b.max;
@@ -295,7 +291,6 @@ namespace UnityEngine
                 if (t1 > enter)
                 {
                     enter = t1;
-                    axis = k;
                 }
                 exit = Math.Min(exit, t2);
                 if (enter > exit)

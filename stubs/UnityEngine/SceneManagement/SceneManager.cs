@@ -4,17 +4,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-
-        public int buildIndex
-        {
-            get { return Engine.sceneIndex(name); }
-        }
-    }
-
-    public enum LoadSceneMode
-    {
-        Single,
-        Additive
     }
 
     public static class SceneManager
@@ -31,14 +20,5 @@ namespace UnityEngine.SceneManagement
             Engine.loadScene(sceneName);
         }
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            Engine.loadScene(sceneName);
-        }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            Engine.loadScene(Engine.sceneName(sceneBuildIndex) ?? sceneBuildIndex.ToString());
-        }
     }
 }

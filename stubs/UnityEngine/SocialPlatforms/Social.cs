@@ -36,8 +36,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface IUserProfile
     {
-        string userName { get; }
-        string id { get; }
     }
 
     public interface ILocalUser : IUserProfile
@@ -56,7 +54,6 @@ namespace UnityEngine.SocialPlatforms
     public class LocalUser : ILocalUser
     {
         public string userName { get; set; } = "Local User";
-        public string id { get; set; } = "0";
         public bool authenticated { get; private set; }
 
         public void Authenticate(Action<bool> callback)
