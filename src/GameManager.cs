@@ -105,6 +105,7 @@ namespace Assets.Game.Scripts{
 			_flow = GameFlow.Init;
 			Debuger.Log("[GameManager]:>>>>>>>>>Init");
 			isPause = true;
+			Time.timeScale = 1;
 			score = 0;
 			life = 3;
 			lifeAD = 1;

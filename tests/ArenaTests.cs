@@ -94,6 +94,9 @@ namespace Tests
             Do("press but_Pause", "press but_Exit", "wait 2");
             Assert.Equal(GameFlow.Start, GameManager.Instance.flow);
             Assert.Contains("UIStart:", Do("show"));
+            Vector3 camera = GameManager.Instance.mapManager.cameraManager.transform.position;
+            Do("wait 1");
+            Assert.NotEqual(camera, GameManager.Instance.mapManager.cameraManager.transform.position);
         }
 
         [Fact]
