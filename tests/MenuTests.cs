@@ -67,7 +67,7 @@ namespace Tests
     public class MenuTests : MenuTestBase
     {
         [Fact]
-        public void RageAtFullOpensTheTappingPanelThenTheExplosionPushesTheHitComputer()
+        public void RageAtFullOpensTheTappingPanelThenTheExplosionPushesTheHitComputers()
         {
             StartMatch();
             Do("wait 0.5");
@@ -75,8 +75,9 @@ namespace Tests
             {
                 AngrySystem.Instance.AngryValueUp();
             }
-            Computer rival = game.players.OfType<Computer>().First();
-            rival.controller.myRigidbody.position = game.person.controller.myRigidbody.position + new Vector3(0f, 0f, 2f);
+            Computer[] rivals = game.players.OfType<Computer>().ToArray();
+            rivals[0].controller.myRigidbody.position = game.person.controller.myRigidbody.position + new Vector3(0f, 0f, 2f);
+            rivals[1].controller.myRigidbody.position = game.person.controller.myRigidbody.position - new Vector3(0f, 0f, 2f);
             Do("wait 0.2");
             Assert.True(game.isPause);
             string panel = Do(Enumerable.Repeat("press but_LeftClick", 20).Append("show").ToArray());
@@ -84,7 +85,8 @@ namespace Tests
             Do("wait 6.5");
             Assert.False(game.isPause);
             Assert.Equal(0, AngrySystem.Instance.currentAngryValue);
-            Assert.True(rival.controller.myRigidbody.position.z > -5.5f);
+            Assert.True(rivals[0].controller.myRigidbody.position.z > -5.5f);
+            Assert.True(rivals[1].controller.myRigidbody.position.z < -10.5f);
         }
 
         [Fact]

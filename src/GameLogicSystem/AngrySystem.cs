@@ -217,8 +217,8 @@ namespace Assets.Game.Scripts.GameLogicSystem
 
                 //取出玩家的碰撞信息
                 PlayerToPlayerCollisionInfo playerToPlayerCollisionInfo;
-                // Iterates backwards because matching entries are removed from
-                // GameManager.collisionInfos as they are moved into personCollisionInfos.
+                // The entries stay in GameManager.collisionInfos, which GameManager is still walking
+                // and clears after its loop.
                 for (int i = GameManager.Instance.collisionInfos.Count - 1; i >= 0; i--)
                 {
                     playerToPlayerCollisionInfo = GameManager.Instance.collisionInfos[i];
@@ -226,7 +226,6 @@ namespace Assets.Game.Scripts.GameLogicSystem
                     {
                         //碰撞信息与玩家有关
                         personCollisionInfos.Add(playerToPlayerCollisionInfo);
-                        GameManager.Instance.collisionInfos.RemoveAt(i);
                     }
                 }
 
