@@ -147,7 +147,8 @@ namespace Tests
                 d.language = 2;
                 d.nickname = "Ann";
             });
-            Assert.Contains("lab_CarName=\"None\"", Do("press but_SelectCar", "swipe -200", "show"));
+            Assert.Contains("lab_CarName=\"蓝色赛车\"", Do("press but_SelectCar", "swipe -200", "show"));
+            Assert.Equal("None", LanguageHelper.Instance.GetString("NO SUCH TEXT"));
             Do("press but_Close", "press but_Sets");
             Assert.Contains("inp_Nickname=[Ann]", Do("input inp_Nickname ", "show"));
             Assert.Equal("Ann", data.nickname);
