@@ -35,6 +35,7 @@ namespace Tests
         public void NoKillBeforeTheGameNorForAComputersHitAndAFallenComputerIsReplacedIn2s()
         {
             Boot(d => d.guid = 2);
+            Calm();
             Computer c = computers[0];
             Touch(person, c);
             Drop(c);
@@ -42,12 +43,16 @@ namespace Tests
             Assert.Equal(3, game.players.Count);
             Do("press but_Play", "wait 2.2");
             Assert.Equal(4, game.players.Count);
-            Calm();
+            computers.ForEach(x => x.Pause());
             Touch(computers[1], computers[0]);
             Drop(computers[0]);
-            Do("wait 4");
+            for (int i = 0; i < 50 && game.players.Count == 4; i++)
+            {
+                Do("wait 0.1");
+            }
+            Do("wait 1.8");
             Assert.Equal(3, game.players.Count);
-            Do("wait 1");
+            Do("wait 0.3");
             Assert.Equal(4, game.players.Count);
             Assert.Equal(0, data.kills);
             Assert.Equal(0, game.score);

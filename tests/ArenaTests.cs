@@ -103,6 +103,7 @@ namespace Tests
         public void ComputersLeaveTheirSpawnPointsToChaseCars()
         {
             Play();
+            UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<BombManager>().gameObject);
             Dictionary<Computer, Vector3> start = computers.ToDictionary(c => c, At);
             Do("wait 8");
             Assert.Contains(start.Keys, c => c != null && Flat(At(c), start[c]) > 2f);
