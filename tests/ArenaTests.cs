@@ -22,11 +22,6 @@ namespace Tests
     /// </summary>
     public abstract class ArenaTest : GameTest
     {
-        protected static GameManager game
-        {
-            get { return GameManager.Instance; }
-        }
-
         protected static Person person
         {
             get { return GameManager.Instance.person; }
@@ -35,16 +30,6 @@ namespace Tests
         protected static List<Computer> computers
         {
             get { return GameManager.Instance.players.OfType<Computer>().ToList(); }
-        }
-
-        protected void Play(Action<GameLocalData> edit = null)
-        {
-            Boot(d =>
-            {
-                d.guid = 2;
-                edit?.Invoke(d);
-            });
-            Do("press but_Play", "wait 0.5");
         }
 
         // No bombs and the computers parked, so nothing moves but what the test moves.

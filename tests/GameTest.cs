@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Assets.Game.Scripts;
 using Assets.Game.Scripts.Data;
 using Example;
 using UnityEngine;
@@ -36,6 +37,11 @@ namespace Tests
             get { return GameLocalDataHelper.Instance.data; }
         }
 
+        protected static GameManager game
+        {
+            get { return GameManager.Instance; }
+        }
+
         /// <summary>
         /// Boots the game; edit changes the save that the game then reads at its start.
         /// </summary>
@@ -50,6 +56,19 @@ namespace Tests
             }
             Host.Boot(prefsPath);
             Host.Run("wait 1");
+        }
+
+        /// <summary>
+        /// Boots with the first-game guide already seen and presses Play.
+        /// </summary>
+        protected void Play(Action<GameLocalData> edit = null)
+        {
+            Boot(d =>
+            {
+                d.guid = 2;
+                edit?.Invoke(d);
+            });
+            Do("press but_Play", "wait 0.5");
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace Tests
         [Fact]
         public void RevivalCountdownRunningOutEndsTheGameKeepingTheGold()
         {
-            StartMatch(d => d.gold = 100);
+            Play(d => d.gold = 100);
             game.life = 1;
             FallOut();
             Assert.Contains("UIGoldResurrection", Do("show"));
@@ -30,7 +30,7 @@ namespace Tests
         [Fact]
         public void RevivalIsOfferedOncePerMatch()
         {
-            StartMatch(d => d.gold = 250);
+            Play(d => d.gold = 250);
             game.life = 1;
             FallOut();
             Do("press but_Confirm", "wait 2.5");
@@ -44,7 +44,7 @@ namespace Tests
         [Fact]
         public void UnderOneHundredGoldTheLastFallEndsTheGameAtOnce()
         {
-            StartMatch(d => d.gold = 99);
+            Play(d => d.gold = 99);
             game.life = 1;
             FallOut();
             Assert.DoesNotContain("UIGoldResurrection", Do("show"));
@@ -55,7 +55,7 @@ namespace Tests
         [Fact]
         public void FullRageIgnoresHitsBetweenComputers()
         {
-            StartMatch();
+            Play();
             while (AngrySystem.Instance.currentAngryValue < 100)
             {
                 AngrySystem.Instance.AngryValueUp();

@@ -15,24 +15,9 @@ namespace Tests
 {
     public abstract class MenuTestBase : GameTest
     {
-        protected static GameManager game
-        {
-            get { return GameManager.Instance; }
-        }
-
         protected static string yourCar
         {
             get { return game.person.name; }
-        }
-
-        protected void StartMatch(Action<GameLocalData> edit = null)
-        {
-            Boot(d =>
-            {
-                d.guid = 2;
-                edit?.Invoke(d);
-            });
-            Do("wait 1", "press but_Play");
         }
 
         protected static void FallOut()
@@ -43,7 +28,7 @@ namespace Tests
 
         protected void ToResults(int score, Action<GameLocalData> edit = null)
         {
-            StartMatch(edit);
+            Play(edit);
             game.life = 1;
             game.lifeAD = 0;
             game.score = score;
@@ -69,7 +54,7 @@ namespace Tests
         [Fact]
         public void RageAtFullOpensTheTappingPanelThenTheExplosionPushesTheHitComputers()
         {
-            StartMatch();
+            Play();
             Do("wait 0.5");
             while (AngrySystem.Instance.currentAngryValue < 100)
             {
@@ -92,7 +77,7 @@ namespace Tests
         [Fact]
         public void FallingOutCostsALifeAndRespawnsThenTheLastLifeOffersAPaidRevival()
         {
-            StartMatch(d => d.gold = 150);
+            Play(d => d.gold = 150);
             FallOut();
             Assert.Equal(2, game.life);
             Assert.Equal(1, data.deaths);
