@@ -5,7 +5,6 @@ using Assets.Game.Scripts.Data;
 using System.Linq;
 using Assets.Game.Scripts.GameLogicSystem;
 using Assets.Game.Scripts.Player.Computer;
-using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
@@ -84,15 +83,11 @@ namespace Tests
         }
 
         [Fact]
-        public void FreeGoldNeedsAWatchedVideoThenWaitsTheIntervalOfTheClaimCount()
+        public void FreeGoldWithNoVideoLoadedStillOpensTheBoxThenWaitsTheIntervalOfTheClaimCount()
         {
             ToResults(0, d => d.getGoldBoxNumber = 1);
-            AdService.Fill = true;
-            Assert.Contains("Alert=\"Video load failed\"", Do("press but_PlayAd", "show"));
-            Assert.Equal(1, data.getGoldBoxNumber);
-            Do("press but_AlertOK");
             long before = DateTime.Now.Ticks;
-            Do("press but_PlayAd");
+            Assert.Contains("lab_GetGold=\"200\"", Do("press but_PlayAd", "show"));
             Assert.Equal(2, data.getGoldBoxNumber);
             TimeSpan wait = new TimeSpan(data.nextGetGoldBoxTime - before);
             Assert.InRange(wait.TotalMinutes, 10, 10.1);

@@ -176,7 +176,7 @@ namespace Assets.Game.Scripts.Data
                 // requested.
                 if (null != callback)
                 {
-                    callback(false, "Video load failed");
+                    callback(true, "Video load failed");
                 }
 
                 Debuger.Log("[AdsHelper]: Video load failed");

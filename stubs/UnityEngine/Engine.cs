@@ -81,6 +81,8 @@ namespace UnityEngine
 
         public static void Step(float deltaTime = 1f / 60f)
         {
+            // What the host did between frames (a typed command) ends as if inside the last frame.
+            endOfFrame();
             Time.beginFrame(deltaTime);
             startPass();
             _fixedAccumulator += Time._deltaTime;
