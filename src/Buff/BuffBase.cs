@@ -16,7 +16,6 @@ namespace Assets.Game.Scripts.Buff
 
         public BuffType ID { get { return _id; } }
         public PlayerObject player { get { return _player; } }
-        public float duration { get { return _duration; } }
 
         protected BuffBase(BuffType id, PlayerObject player, float duration)
         {

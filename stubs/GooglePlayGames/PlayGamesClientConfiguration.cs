@@ -3,14 +3,6 @@ namespace GooglePlayGames.BasicApi
 {
     public struct PlayGamesClientConfiguration
     {
-        public static readonly PlayGamesClientConfiguration DefaultConfiguration = new Builder().Build();
-
-        public class Builder
-        {
-            public PlayGamesClientConfiguration Build()
-            {
-                return new PlayGamesClientConfiguration();
-            }
-        }
+        public static readonly PlayGamesClientConfiguration DefaultConfiguration = new PlayGamesClientConfiguration();
     }
 }

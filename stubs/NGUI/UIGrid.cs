@@ -4,16 +4,7 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement
-    {
-        Horizontal,
-    }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine;
     public float cellWidth = 200f;
-    public float cellHeight = 200f;
-    public bool hideInactive = true;
     public bool repositionNow;
 
     public List<Transform> GetChildList()
@@ -23,7 +14,7 @@ public class UIGrid : MonoBehaviour
         for (int i = 0; i < myTransform.childCount; i++)
         {
             Transform t = myTransform.GetChild(i);
-            if (!hideInactive || t.gameObject.activeSelf)
+            if (t.gameObject.activeSelf)
             {
                 list.Add(t);
             }
@@ -65,12 +56,7 @@ public class UIGrid : MonoBehaviour
     {
         for (int i = 0; i < list.Count; i++)
         {
-            int line = maxPerLine > 0 ? i / maxPerLine : 0;
-            int cell = maxPerLine > 0 ? i % maxPerLine : i;
-            float z = list[i].localPosition.z;
-            list[i].localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * cell, -cellHeight * line, z)
-                : new Vector3(cellWidth * line, -cellHeight * cell, z);
+            list[i].localPosition = new Vector3(cellWidth * i, 0f, list[i].localPosition.z);
         }
     }
 }

@@ -4,10 +4,7 @@ using UnityEngine;
 
 public class UIPlayTween : MonoBehaviour
 {
-    public static UIPlayTween current;
-
     public GameObject tweenTarget;
-    public bool includeChildren = true;
     public bool resetOnPlay;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
@@ -18,7 +15,7 @@ public class UIPlayTween : MonoBehaviour
     public void Play(bool forward)
     {
         GameObject go = tweenTarget != null ? tweenTarget : gameObject;
-        UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>() : go.GetComponents<UITweener>();
+        UITweener[] tweens = go.GetComponentsInChildren<UITweener>();
         _tweens.Clear();
         foreach (UITweener tw in tweens)
         {
@@ -49,9 +46,6 @@ public class UIPlayTween : MonoBehaviour
         }
         _waiting = false;
         _tweens.Clear();
-        UIPlayTween before = current;
-        current = this;
         EventDelegate.Execute(onFinished);
-        current = before;
     }
 }

@@ -1,20 +1,13 @@
-// Stand-in for NGUI's UITweener and TweenPosition: linear tweens driven from Update (unscaled time when ignoreTimeScale).
-using System.Collections.Generic;
+// Stand-in for NGUI's UITweener and TweenPosition: linear tweens driven from Update in unscaled time.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public static UITweener current;
-
-    public float delay;
     public float duration = 1f;
-    public bool ignoreTimeScale = true;
-    public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     private float _factor;
     private bool _forward = true;
     private bool _playing;
-    private float _delayLeft;
 
     public bool isPlaying
     {
@@ -25,7 +18,6 @@ public abstract class UITweener : MonoBehaviour
     {
         _forward = forward;
         _playing = true;
-        _delayLeft = delay;
     }
 
     public void ResetToBeginning()
@@ -40,28 +32,13 @@ public abstract class UITweener : MonoBehaviour
         {
             return;
         }
-        float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-        if (_delayLeft > 0f)
-        {
-            _delayLeft -= dt;
-            if (_delayLeft > 0f)
-            {
-                return;
-            }
-            dt = -_delayLeft;
-            _delayLeft = 0f;
-        }
-        float step = duration > 0f ? dt / duration : 1f;
+        float step = duration > 0f ? Time.unscaledDeltaTime / duration : 1f;
         _factor = Mathf.Clamp01(_factor + (_forward ? step : -step));
         bool finished = _forward ? _factor >= 1f : _factor <= 0f;
         OnUpdate(_factor, finished);
         if (finished)
         {
             _playing = false;
-            UITweener before = current;
-            current = this;
-            EventDelegate.Execute(onFinished);
-            current = before;
         }
     }
 

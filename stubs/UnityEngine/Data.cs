@@ -11,17 +11,17 @@ namespace UnityEngine
     {
         public static string FilePath = Path.Combine(AppContext.BaseDirectory, "playerprefs.json");
 
-        private static Dictionary<string, object> _values;
+        private static Dictionary<string, string> _values;
         private static string _loadedPath;
 
-        private static Dictionary<string, object> values
+        private static Dictionary<string, string> values
         {
             get
             {
                 if (_values == null || _loadedPath != FilePath)
                 {
                     _loadedPath = FilePath;
-                    _values = new Dictionary<string, object>();
+                    _values = new Dictionary<string, string>();
                     try
                     {
                         if (File.Exists(FilePath))
@@ -33,14 +33,6 @@ namespace UnityEngine
                                     if (p.Value.ValueKind == JsonValueKind.String)
                                     {
                                         _values[p.Name] = p.Value.GetString();
-                                    }
-                                    else if (p.Value.TryGetInt32(out int i))
-                                    {
-                                        _values[p.Name] = i;
-                                    }
-                                    else if (p.Value.ValueKind == JsonValueKind.Number)
-                                    {
-                                        _values[p.Name] = (float)p.Value.GetDouble();
                                     }
                                 }
                             }
@@ -55,14 +47,9 @@ namespace UnityEngine
             }
         }
 
-        private static T get<T>(string key, T defaultValue)
-        {
-            return values.TryGetValue(key, out object v) && v is T t ? t : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
-            return get(key, defaultValue);
+            return values.TryGetValue(key, out string v) ? v : defaultValue;
         }
 
         public static void SetString(string key, string value)
@@ -90,16 +77,9 @@ namespace UnityEngine
             Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
         };
 
-        private static readonly JsonSerializerOptions _pretty = new JsonSerializerOptions(_options) { WriteIndented = true };
-
         public static string ToJson(object obj)
         {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            return obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? _pretty : _options);
+            return obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), _options);
         }
 
         public static T FromJson<T>(string json)

@@ -10,8 +10,8 @@ namespace UnityEngine
 {
     public static partial class Engine
     {
-        internal const int AWAKE = 0, ONENABLE = 1, ONDISABLE = 2, START = 3, UPDATE = 4, FIXEDUPDATE = 5, LATEUPDATE = 6, ONGUI = 7, ONDESTROY = 8;
-        private static readonly string[] _MessageNames = { "Awake", "OnEnable", "OnDisable", "Start", "Update", "FixedUpdate", "LateUpdate", "OnGUI", "OnDestroy" };
+        internal const int AWAKE = 0, ONENABLE = 1, ONDISABLE = 2, START = 3, UPDATE = 4, FIXEDUPDATE = 5, ONGUI = 6, ONDESTROY = 7;
+        private static readonly string[] _MessageNames = { "Awake", "OnEnable", "OnDisable", "Start", "Update", "FixedUpdate", "OnGUI", "OnDestroy" };
 
         private static readonly List<GameObject> _objects = new List<GameObject>();
         private static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
@@ -19,12 +19,10 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, double>> _pendingDestroys = new List<KeyValuePair<Object, double>>();
         private static readonly List<Delayed> _delayed = new List<Delayed>();
         private static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
-        private static readonly List<string> _sceneOrder = new List<string>();
         private static readonly Dictionary<Type, TypeCalls> _typeCalls = new Dictionary<Type, TypeCalls>();
         private static readonly Dictionary<(Type, string, bool), (MethodInfo, bool, int)> _messages = new Dictionary<(Type, string, bool), (MethodInfo, bool, int)>();
         private static string _pendingScene;
         private static double _fixedAccumulator;
-        private static Func<bool> _serverActive;
 
         public static List<string> GuiLabels { get; } = new List<string>();
 
@@ -65,7 +63,6 @@ namespace UnityEngine
             _pendingDestroys.Clear();
             _delayed.Clear();
             _scenes.Clear();
-            _sceneOrder.Clear();
             _pendingScene = null;
             _fixedAccumulator = 0;
             SceneManager._activeName = "";
@@ -97,7 +94,6 @@ namespace UnityEngine
             runPhase(UPDATE);
             runCoroutines();
             runDelayed();
-            runPhase(LATEUPDATE);
             GuiLabels.Clear();
             runPhase(ONGUI);
             endOfFrame();
@@ -125,10 +121,6 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build)
         {
-            if (!_scenes.ContainsKey(name))
-            {
-                _sceneOrder.Add(name);
-            }
             _scenes[name] = build;
         }
 
@@ -197,12 +189,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                if (addable(req.m_Type0) && go.GetComponent(req.m_Type0) == null)
                 {
-                    if (t != null && addable(t) && go.GetComponent(t) == null)
-                    {
-                        addComponent(go, t);
-                    }
+                    addComponent(go, req.m_Type0);
                 }
             }
             if (type == typeof(Transform))
@@ -418,22 +407,10 @@ namespace UnityEngine
             return false;
         }
 
-        private static bool serverActive()
-        {
-            if (_serverActive == null)
-            {
-                Type t = typeof(Engine).Assembly.GetType("UnityEngine.Networking.NetworkServer");
-                PropertyInfo p = t?.GetProperty("active", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-                FieldInfo f = t?.GetField("active", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-                _serverActive = () => p != null ? (bool)p.GetValue(null) : f != null && (bool)f.GetValue(null);
-            }
-            return _serverActive();
-        }
-
         private static void call(MonoBehaviour mb, int index)
         {
             Action a = mb._calls?.actions[index];
-            if (a == null || (mb._calls.type.serverOnly[index] && !serverActive()))
+            if (a == null || (mb._calls.type.serverOnly[index] && !Networking.NetworkServer.active))
             {
                 return;
             }
@@ -472,7 +449,7 @@ namespace UnityEngine
                     continue;
                 }
                 received = true;
-                if (found.Item2 && !serverActive())
+                if (found.Item2 && !Networking.NetworkServer.active)
                 {
                     continue;
                 }

@@ -122,11 +122,6 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip)
         {
-            PlayOneShot(clip, 1f);
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
             if (clip != null)
             {
                 History.Add(clip.name);
@@ -159,8 +154,6 @@ namespace UnityEngine
         private readonly List<KeyValuePair<string, KeyValuePair<float, string>>> _events = new List<KeyValuePair<string, KeyValuePair<float, string>>>();
         private int _playCount;
 
-        public float speed = 1f;
-
         public void AddEvent(string stateName, float time, string functionName)
         {
             _events.Add(new KeyValuePair<string, KeyValuePair<float, string>>(stateName, new KeyValuePair<float, string>(time, functionName)));
@@ -168,18 +161,13 @@ namespace UnityEngine
 
         public void Play(string stateName)
         {
-            Play(stateName, -1);
-        }
-
-        public void Play(string stateName, int layer)
-        {
             int play = ++_playCount;
             foreach (KeyValuePair<string, KeyValuePair<float, string>> e in _events)
             {
                 if (e.Key == stateName)
                 {
                     string function = e.Value.Value;
-                    Engine.schedule(this, e.Value.Key / Mathf.Max(0.01f, speed), () =>
+                    Engine.schedule(this, e.Value.Key, () =>
                     {
                         if (play == _playCount)
                         {
@@ -213,24 +201,14 @@ namespace UnityEngine
 
         public void Play()
         {
-            Play(true);
-        }
-
-        public void Play(bool withChildren)
-        {
             _playing = true;
-            forChildren(withChildren, p => p._playing = true);
+            forChildren(true, p => p._playing = true);
         }
 
         public void Stop()
         {
-            Stop(true);
-        }
-
-        public void Stop(bool withChildren)
-        {
             _playing = false;
-            forChildren(withChildren, p => p._playing = false);
+            forChildren(true, p => p._playing = false);
         }
 
         public void Simulate(float t, bool withChildren = true, bool restart = true)

@@ -108,7 +108,7 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        Chinese, English, French, German, Japanese, Korean, Russian, Spanish, ChineseSimplified, ChineseTraditional
+        Chinese, English, ChineseSimplified, ChineseTraditional
     }
 
     public static class Application
@@ -120,19 +120,12 @@ namespace UnityEngine
             get
             {
                 CultureInfo culture = CultureInfo.CurrentUICulture;
-                switch (culture.TwoLetterISOLanguageName)
+                if (culture.TwoLetterISOLanguageName != "zh")
                 {
-                    case "zh":
-                        string n = culture.Name;
-                        return n.Contains("Hant") || n.EndsWith("TW") || n.EndsWith("HK") || n.EndsWith("MO") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
-                    case "ja": return SystemLanguage.Japanese;
-                    case "ko": return SystemLanguage.Korean;
-                    case "fr": return SystemLanguage.French;
-                    case "de": return SystemLanguage.German;
-                    case "es": return SystemLanguage.Spanish;
-                    case "ru": return SystemLanguage.Russian;
-                    default: return SystemLanguage.English;
+                    return SystemLanguage.English;
                 }
+                string n = culture.Name;
+                return n.Contains("Hant") || n.EndsWith("TW") || n.EndsWith("HK") || n.EndsWith("MO") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
             }
         }
     }

@@ -3,13 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ForceMode
-    {
-        Force = 0,
-        Impulse = 1,
-        Acceleration = 5
-    }
-
     public class Rigidbody : Component
     {
         private const float SleepSqrSpeed = 0.01f;
@@ -25,11 +18,7 @@ namespace UnityEngine
         private Vector3 _velocity;
         private Vector3 _angularVelocity;
         private Vector3 _force;
-        private Vector3 _acceleration;
-        private Vector3 _velocityChange;
         private Vector3 _torque;
-        private Vector3 _angularAcceleration;
-        private Vector3 _angularVelocityChange;
 
         public float mass { get { return _mass; } set { _mass = Math.Max(value, 1e-7f); } }
         public float drag { get { return _drag; } set { _drag = value; } }
@@ -57,41 +46,29 @@ namespace UnityEngine
             return _velocity.sqrMagnitude < SleepSqrSpeed && _angularVelocity.sqrMagnitude < SleepSqrSpeed;
         }
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        public void AddForce(Vector3 force)
         {
-            switch (mode)
-            {
-                case ForceMode.Force: _force += force; break;
-                case ForceMode.Acceleration: _acceleration += force; break;
-                case ForceMode.Impulse: _velocityChange += force / _mass; break;
-                default: _velocityChange += force; break;
-            }
+            _force += force;
         }
 
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        public void AddRelativeForce(Vector3 force)
         {
-            AddForce(transform.rotation * force, mode);
+            AddForce(transform.rotation * force);
         }
 
         // Plain rigid-body rotation: the inertia is taken as the mass on every axis.
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        public void AddTorque(Vector3 torque)
         {
-            switch (mode)
-            {
-                case ForceMode.Force: _torque += torque; break;
-                case ForceMode.Acceleration: _angularAcceleration += torque; break;
-                case ForceMode.Impulse: _angularVelocityChange += torque / _mass; break;
-                default: _angularVelocityChange += torque; break;
-            }
+            _torque += torque;
         }
 
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        public void AddRelativeTorque(Vector3 torque)
         {
-            AddTorque(transform.rotation * torque, mode);
+            AddTorque(transform.rotation * torque);
         }
 
         // Pushes away from the explosion (lowered by upwardsModifier), fading linearly to the radius.
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f)
         {
             Vector3 p = position;
             float distance = Vector3.Distance(p, explosionPosition);
@@ -105,15 +82,15 @@ namespace UnityEngine
                 direction = Vector3.up;
             }
             float scale = explosionRadius > 0f ? 1f - distance / explosionRadius : 1f;
-            AddForce(direction * (explosionForce * scale), mode);
+            AddForce(direction * (explosionForce * scale));
         }
 
         // One plain step: forces and gravity, drag, then move and turn. Returns the displacement.
         internal Vector3 integrate(float dt, Vector3 gravity)
         {
-            Vector3 accel = _force / _mass + _acceleration + (_useGravity ? gravity : Vector3.zero);
-            _velocity = (_velocity + accel * dt + _velocityChange) * (1f / (1f + _drag * dt));
-            _angularVelocity = (_angularVelocity + (_torque / _mass + _angularAcceleration) * dt + _angularVelocityChange) * (1f / (1f + _angularDrag * dt));
+            Vector3 accel = _force / _mass + (_useGravity ? gravity : Vector3.zero);
+            _velocity = (_velocity + accel * dt) * (1f / (1f + _drag * dt));
+            _angularVelocity = (_angularVelocity + _torque / _mass * dt) * (1f / (1f + _angularDrag * dt));
             _angularVelocity = Vector3.ClampMagnitude(_angularVelocity, MaxAngularSpeed);
             clearForces();
             Transform t = transform;
@@ -129,8 +106,7 @@ namespace UnityEngine
 
         internal void clearForces()
         {
-            _force = _acceleration = _velocityChange = Vector3.zero;
-            _torque = _angularAcceleration = _angularVelocityChange = Vector3.zero;
+            _force = _torque = Vector3.zero;
         }
     }
 }

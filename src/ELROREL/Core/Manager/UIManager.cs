@@ -12,6 +12,7 @@ namespace ELROREL.Core.Manager
         private Camera _uiCamera;
         private LoadIndicator _load;
         private UILabel _tips;
+        private Timer _tipsTimer;
         private AlertDialog _alert;
 
         public Transform uiRoot
@@ -70,6 +71,11 @@ namespace ELROREL.Core.Manager
             _tips.text = msg;
             _tips.gameObject.SetActive(true);
             _tips.transform.SetAsLastSibling();
+            if (_tipsTimer != null)
+            {
+                _tipsTimer.state = TimerStateType.Stop;
+            }
+            _tipsTimer = gbb.GetTimeManager.timerManager.Regist(t => _tips.gameObject.SetActive(false), 3f);
         }
 
         public AlertDialog Alert()
