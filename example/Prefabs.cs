@@ -166,6 +166,7 @@ namespace Example
             {
                 car.AddComponent<NetworkIdentity>();
                 point.AddComponent<LANTriggerPoint>().playerObject = car.AddComponent<LANPlayerObject>();
+                car.AddComponent<PeerDevice>().playerObject = car.GetComponent<LANPlayerObject>();
             }
             else if (drives)
             {

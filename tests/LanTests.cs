@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Assets.Game.Scripts;
 using Assets.Game.Scripts.LANGame;
+using Assets.Game.Scripts.LANGame.LANMap;
 using Assets.Game.Scripts.LANGame.LANPlayer;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -76,11 +77,24 @@ namespace Tests
             Assert.True(car("Bob").active);
             Assert.True(me.active);
             Vector3 start = me.transform.position;
-            Do("hold but_Up", "wait 1");
+            LANPlayerObject bob = car("Bob");
+            bob.controller.myRigidbody.position = start + me.transform.forward * 16f;
+            Do("hold but_Up", "wait 2");
             Assert.True(me.keyUp);
             Do("release but_Up");
             Assert.False(me.keyUp);
             Assert.True(Vector3.Distance(start, me.transform.position) > 1f);
+            for (int i = 0; i < 30 && bob.active; i++)
+            {
+                Do("wait 0.1");
+            }
+            Assert.Contains("lab_Players=\"" + data.nickname + "  1 / Bob  0\"", Do("show"));
+            Do("wait 2.1");
+            Assert.True(bob.active);
+            Vector2 at = new Vector2(bob.transform.position.x, bob.transform.position.z);
+            Assert.Contains(LANMapManager.Instance.brushPlayerPoints, p => Vector2.Distance(new Vector2(p.position.x, p.position.z), at) < 0.5f);
+            Do("wait 1.5");
+            Assert.True(bob.isOnTheGround);
         }
 
         [Fact]
