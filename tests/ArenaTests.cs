@@ -56,11 +56,6 @@ namespace Tests
         {
             return player.controller.myRigidbody.position;
         }
-
-        protected static float Flat(Vector3 a, Vector3 b)
-        {
-            return Vector2.Distance(new Vector2(a.x, a.z), new Vector2(b.x, b.z));
-        }
     }
 
     public class ArenaTests : ArenaTest
@@ -85,13 +80,20 @@ namespace Tests
         }
 
         [Fact]
-        public void ComputersLeaveTheirSpawnPointsToChaseCars()
+        public void AChasingComputerClosesInOnTheCarItChases()
         {
             Play();
-            UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<BombManager>().gameObject);
-            Dictionary<Computer, Vector3> start = computers.ToDictionary(c => c, At);
-            Do("wait 8");
-            Assert.Contains(start.Keys, c => c != null && Flat(At(c), start[c]) > 2f);
+            Calm();
+            Computer chaser = computers[0];
+            computers[1].Release();
+            computers[2].Release();
+            chaser.collisionMinTime = chaser.collisionMaxTime = 10f;
+            chaser.Play();
+            for (int i = 0; i < 100 && person.lastCollisionPlayer == null; i++)
+            {
+                Do("wait 0.1");
+            }
+            Assert.Same(chaser, person.lastCollisionPlayer);
         }
 
         [Fact]

@@ -72,6 +72,14 @@ namespace Tests
         }
 
         /// <summary>
+        /// The distance between two points on the ground plane.
+        /// </summary>
+        protected static float Flat(Vector3 a, Vector3 b)
+        {
+            return Vector2.Distance(new Vector2(a.x, a.z), new Vector2(b.x, b.z));
+        }
+
+        /// <summary>
         /// Runs typed commands and returns what they printed.
         /// </summary>
         protected static string Do(params string[] commands)

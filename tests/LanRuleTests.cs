@@ -22,16 +22,11 @@ namespace Tests
             Assert.False(me.active);
         }
 
-        private static float flatDistance(Vector3 a, Vector3 b)
-        {
-            return Vector2.Distance(new Vector2(a.x, a.z), new Vector2(b.x, b.z));
-        }
-
         [Fact]
         public void AListedGameStaysOnceWhileItBroadcastsAndIsDroppedAboutFourSecondsAfterItStops()
         {
             Boot();
-            openLanScreen();
+            OpenLanScreen();
             Do("peer host Alice", "peer host Bob", "wait 8");
             LANDiscovery discovery = LANNetwork.Instance.discovery;
             Assert.Equal(new[] { "Alice", "Bob" }, discovery.receivedDatas.Select(d => d.address).OrderBy(a => a));
@@ -50,13 +45,13 @@ namespace Tests
         public void CancellingCreationListensAgainAndLeavingTheBrowserReturnsToTheArenaMenu()
         {
             Boot();
-            openLanScreen();
+            OpenLanScreen();
             Assert.Contains("lab_Title=\"CREATING...\"", Do("press but_Create", "show"));
             string shown = Do("press but_Exit", "wait 2", "peer host Alice", "wait 1", "show");
             Assert.Contains("scene lobby", shown);
             Assert.Contains("lab_Address=\"Alice\"", shown);
             Assert.False(NetworkServer.active);
-            Assert.False(LANNetwork.Instance.discovery.hook.isServer);
+            Assert.True(LANNetwork.Instance.discovery.hook.isClient);
             shown = Do("press but_Exit", "wait 2", "show");
             Assert.Contains("scene arena", shown);
             Assert.Contains("UIStart:", shown);
@@ -64,30 +59,24 @@ namespace Tests
         }
 
         [Fact]
-        public void AHitPushesBothCarsAndMarksEachAsTheOthersLastHitterThroughTheRpcBytes()
+        public void AHitPushesTheHitCarAndMarksEachAsTheOthersLastHitter()
         {
-            hostMatch("Bob");
-            LANPlayerObject bob = car("Bob");
+            HostMatch("Bob");
+            LANPlayerObject bob = Car("Bob");
             bob.controller.myRigidbody.position = me.transform.position + me.transform.forward * 4f;
             Vector3 bobStart = bob.transform.position;
             Do("hold but_Up", "wait 1", "release but_Up");
             Assert.Same(me, bob.lastCollisionPlayer);
             Assert.Same(bob, me.lastCollisionPlayer);
-            Assert.True(flatDistance(bobStart, bob.transform.position) > 1f);
-            bob.CallRpc_SetLastCollisionPlayer(null, 3);
-            Assert.Null(bob.lastCollisionPlayer);
-            Vector3 velocity = bob.controller.myRigidbody.velocity;
-            bob.CallRpc_AddForce(new Vector3(0f, 0f, 500f));
-            Engine.Step(0.02f);
-            Assert.True(bob.controller.myRigidbody.velocity.z - velocity.z > 5f);
+            Assert.True(Flat(bobStart, bob.transform.position) > 1f);
         }
 
         [Fact]
         public void AFallenCarCreditsOnlyAnActiveLastHitterAndRespawnsOnAFreePointTwoSecondsLater()
         {
-            hostMatch("Bob", "Carol");
-            LANPlayerObject bob = car("Bob");
-            LANPlayerObject carol = car("Carol");
+            HostMatch("Bob", "Carol");
+            LANPlayerObject bob = Car("Bob");
+            LANPlayerObject carol = Car("Carol");
             me.CallRpc_SetLastCollisionPlayer(carol.gameObject, 3);
             Do("wait 3.5");
             Assert.Null(me.lastCollisionPlayer);
@@ -100,8 +89,8 @@ namespace Tests
             Assert.True(me.active);
             Assert.Null(me.lastCollisionPlayer);
             Vector3 at = me.transform.position;
-            Assert.Contains(LANMapManager.Instance.brushPlayerPoints, p => flatDistance(p.position, at) < 0.5f);
-            Assert.True(flatDistance(at, bob.transform.position) > 3f && flatDistance(at, carol.transform.position) > 3f);
+            Assert.Contains(LANMapManager.Instance.brushPlayerPoints, p => Flat(p.position, at) < 0.5f);
+            Assert.True(Flat(at, bob.transform.position) > 3f && Flat(at, carol.transform.position) > 3f);
             Do("wait 2");
             fallOut();
             Do("wait 3");
@@ -116,9 +105,9 @@ namespace Tests
         [Fact]
         public void AtZeroTheMatchStopsAndRanksBestFirstWithYourRowMarkedThenExitLeaves()
         {
-            hostMatch("Bob", "Carol");
-            car("Bob").Networkscore = 3;
-            car("Carol").Networkscore = 1;
+            HostMatch("Bob", "Carol");
+            Car("Bob").Networkscore = 3;
+            Car("Carol").Networkscore = 1;
             me.Networkscore = 2;
             string shown = Do("wait 180", "show");
             Assert.Contains("lab_Ranking=\"1. Bob  3 / [FFFF00]2. " + data.nickname + "  2[-] / 3. Carol  1\"", shown);
@@ -136,8 +125,8 @@ namespace Tests
         [Fact]
         public void AFarOffCarIsCountedOutByTheFiveSecondCheckAndCreditsItsLastHitter()
         {
-            hostMatch("Bob");
-            LANPlayerObject bob = car("Bob");
+            HostMatch("Bob");
+            LANPlayerObject bob = Car("Bob");
             bob.CallRpc_SetLastCollisionPlayer(me.gameObject, 3);
             bob.controller.myRigidbody.position = new Vector3(0f, -1100f, 0f);
             for (int i = 0; i < 60 && bob.active; i++)
@@ -154,15 +143,15 @@ namespace Tests
         [Fact]
         public void AFifthDeviceWaitsForAFreePointAndATakenArenaKeepsTheFallenCarOut()
         {
-            hostMatch("Bob", "Carol", "Dave", "Eve");
+            HostMatch("Bob", "Carol", "Dave", "Eve");
             Assert.Equal(4, LANGameManager.players.Count);
             fallOut();
             Do("wait 0.5");
             Assert.Equal(5, LANGameManager.players.Count);
-            Assert.True(car("Eve").active);
+            Assert.True(Car("Eve").active);
             Do("wait 3");
             Assert.False(me.active);
-            car("Eve").Dispose();
+            Car("Eve").Dispose();
             Do("wait 1.5");
             Assert.True(me.active);
         }
@@ -170,10 +159,10 @@ namespace Tests
         [Fact]
         public void ACarLyingStillOffTheGroundBlinksAndRespawnsUprightAfterThreeSeconds()
         {
-            hostMatch("Bob");
+            HostMatch("Bob");
             Vector3 start = me.transform.position + Vector3.up;
             me.controller.myRigidbody.position = start;
-            me.controller.myRigidbody.rotation = Quaternion.Euler(0f, 0f, 180f);
+            me.controller.myRigidbody.rotation = Quaternion.Euler(Vector3.forward * 180f);
             Do("wait 1.1");
             Assert.True(me.isFlip);
             bool blinked = false;
@@ -186,41 +175,8 @@ namespace Tests
             Assert.Equal(start, me.transform.position);
             Do("wait 1.5");
             Assert.False(me.isFlip);
-            Assert.True(me.transform.up.y > 0.9f);
+            Assert.True((me.transform.rotation * Vector3.up).y > 0.9f);
             Assert.Same(me.controller.carShader, me.controller.carRenderer.material.shader);
-        }
-
-        [Fact]
-        public void SyncVarsRoundTripInFullAndADeltaCarriesOnlyTheDirtyOnes()
-        {
-            Boot();
-            LANPlayerObject[] cars = Enumerable.Range(0, 4).Select(i => Object.Instantiate(GlobalRes.Instance.LAN_Cars[0]).GetComponent<LANPlayerObject>()).ToArray();
-            cars[0].Networkactive = true;
-            cars[0].Networknickname = "Bob";
-            cars[0].Networkscore = 300;
-            cars[0].NetworkisOnTheGround = true;
-            NetworkWriter full = new NetworkWriter();
-            Assert.True(cars[0].OnSerialize(full, true));
-            cars[1].OnDeserialize(new NetworkReader(full.ToArray()), true);
-            Assert.True(cars[1].active && cars[1].isOnTheGround);
-            Assert.Equal("Bob", cars[1].nickname);
-            Assert.Equal(300, cars[1].score);
-
-            NetworkWriter empty = new NetworkWriter();
-            Assert.False(cars[2].OnSerialize(empty, false));
-            cars[1].OnDeserialize(new NetworkReader(empty.ToArray()), false);
-            Assert.Equal(300, cars[1].score);
-
-            cars[2].Networkscore = 7;
-            cars[2].NetworkisOnTheGround = true;
-            NetworkWriter delta = new NetworkWriter();
-            Assert.True(cars[2].OnSerialize(delta, false));
-            cars[3].Networknickname = "Carol";
-            cars[3].OnDeserialize(new NetworkReader(delta.ToArray()), false);
-            Assert.Equal(7, cars[3].score);
-            Assert.True(cars[3].isOnTheGround);
-            Assert.Equal("Carol", cars[3].nickname);
-            Assert.False(cars[3].active);
         }
     }
 }

@@ -17,20 +17,20 @@ namespace Tests
             get { return LANGameManager.players.First(p => p.isLocalPlayer); }
         }
 
-        protected static LANPlayerObject car(string nickname)
+        protected static LANPlayerObject Car(string nickname)
         {
             return LANGameManager.players.First(p => p.nickname == nickname);
         }
 
-        protected static string openLanScreen()
+        protected static string OpenLanScreen()
         {
             return Do("press but_Multiplayer", "wait 3", "press but_OK");
         }
 
-        protected void hostMatch(params string[] peers)
+        protected void HostMatch(params string[] peers)
         {
             Boot();
-            openLanScreen();
+            OpenLanScreen();
             Do("press but_Create", "wait 2");
             foreach (string peer in peers)
             {
@@ -55,7 +55,7 @@ namespace Tests
             Assert.Contains("scene lan_arena", match);
             Assert.Contains("UILANGame:", match);
             Assert.Equal(data.nickname, me.nickname);
-            Assert.True(car("Alice").active);
+            Assert.True(Car("Alice").active);
             Assert.Equal(GameFlow.Game, LANGameManager.Instance.flow);
             Assert.InRange(LANGameManager.GetGameTime(), 170, 179);
             string menu = Do("press but_Exit", "wait 2", "show");
@@ -67,13 +67,13 @@ namespace Tests
         [Fact]
         public void CreateHostsAndBroadcastsAndAJoinedDeviceGetsANamedCarWhileTheArrowsDriveYours()
         {
-            hostMatch("Bob");
+            HostMatch("Bob");
             string shown = Do("show");
             Assert.Contains("scene lan_arena", shown);
-            Assert.True(LANNetwork.Instance.discovery.hook.isServer);
+            Assert.True(LANNetwork.Instance.discovery.hook.running && !LANNetwork.Instance.discovery.hook.isClient);
             Assert.Contains("lab_Players=\"" + data.nickname + "  0 / Bob  0\"", shown);
             Assert.InRange(LANGameManager.GetGameTime(), 170, 179);
-            Assert.True(car("Bob").active);
+            Assert.True(Car("Bob").active);
             Assert.True(me.active);
             Vector3 start = me.transform.position;
             Do("hold but_Up", "wait 1");

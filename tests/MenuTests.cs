@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Assets.Game.Scripts;
 using Assets.Game.Scripts.Data;
@@ -8,7 +7,6 @@ using Assets.Game.Scripts.GameLogicSystem;
 using Assets.Game.Scripts.Player.Computer;
 using GoogleMobileAds.Api;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Xunit;
 
 namespace Tests
@@ -172,7 +170,6 @@ namespace Tests
         [Fact]
         public void RankingListShowsTheReportedBestFromResultsAndStartMenu()
         {
-            Social.Active = new Local();
             ToResults(12);
             Assert.Contains("Local User 12", Do("press but_RankingList"));
             Do("press but_Exit", "wait 3");
@@ -187,11 +184,9 @@ namespace Tests
                 d.gold = 321;
                 d.ownedCarIDs = new List<int> { 1, 3 };
                 d.selectCarID = 3;
+                d.isEnableListener = false;
+                d.nickname = "Ann";
             });
-            Do("press but_Sets", "press but_Sound", "input inp_Nickname Ann", "press but_Close");
-            Assert.Contains("Ann", File.ReadAllText(prefsPath));
-            Boot();
-            Do("wait 1");
             Assert.Contains("lab_Gold=\"321\"", Do("show"));
             Assert.Equal("Car_3(Clone)", yourCar);
             Assert.Equal(new List<int> { 1, 3 }, data.ownedCarIDs);

@@ -74,6 +74,7 @@ namespace UnityEngine
             Input.SetTouches();
             GuiLabels.Clear();
             AudioSource.History.Clear();
+            Social.reset();
             AudioListener.volume = 1f;
             QualitySettings.SetQualityLevel(1);
             Time.reset();

@@ -16,11 +16,10 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
-
         public static float Distance(Vector2 a, Vector2 b)
         {
-            return (a - b).magnitude;
+            Vector2 d = a - b;
+            return (float)Math.Sqrt(d.x * d.x + d.y * d.y);
         }
 
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }

@@ -15,18 +15,12 @@ namespace UnityEngine.Networking
 
         private bool _initialized;
         private bool _running;
-        private bool _isServer;
         private bool _isClient;
         private readonly Dictionary<string, float> _lastReceived = new Dictionary<string, float>();
 
         public bool running
         {
             get { return _running; }
-        }
-
-        public bool isServer
-        {
-            get { return _isServer; }
         }
 
         public bool isClient
@@ -62,7 +56,7 @@ namespace UnityEngine.Networking
             {
                 return false;
             }
-            _running = _isServer = true;
+            _running = true;
             _Servers.Add(this);
             return true;
         }
@@ -81,7 +75,7 @@ namespace UnityEngine.Networking
         public void StopBroadcast()
         {
             _Servers.Remove(this);
-            _initialized = _running = _isServer = _isClient = false;
+            _initialized = _running = _isClient = false;
         }
 
         public virtual void OnReceivedBroadcast(string fromAddress, string data)

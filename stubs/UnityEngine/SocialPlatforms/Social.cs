@@ -12,7 +12,12 @@ namespace UnityEngine
         public static ISocialPlatform Active
         {
             get { return _active ?? (_active = new Local()); }
-            set { _active = value; }
+        }
+
+        // A restart starts a new in-memory platform.
+        internal static void reset()
+        {
+            _active = null;
         }
 
         public static ILocalUser localUser
