@@ -74,10 +74,10 @@ namespace Tests
             Assert.True(LANNetwork.Instance.discovery.hook.running && !LANNetwork.Instance.discovery.hook.isClient);
             Assert.Contains("lab_Players=\"" + data.nickname + "  0 / Bob  0\"", shown);
             Assert.InRange(LANGameManager.GetGameTime(), 170, 179);
-            Assert.True(Car("Bob").active);
+            LANPlayerObject bob = Car("Bob");
+            Assert.True(bob.active);
             Assert.True(me.active);
             Vector3 start = me.transform.position;
-            LANPlayerObject bob = car("Bob");
             bob.controller.myRigidbody.position = start + me.transform.forward * 16f;
             Do("hold but_Up", "wait 2");
             Assert.True(me.keyUp);
@@ -91,8 +91,7 @@ namespace Tests
             Assert.Contains("lab_Players=\"" + data.nickname + "  1 / Bob  0\"", Do("show"));
             Do("wait 2.1");
             Assert.True(bob.active);
-            Vector2 at = new Vector2(bob.transform.position.x, bob.transform.position.z);
-            Assert.Contains(LANMapManager.Instance.brushPlayerPoints, p => Vector2.Distance(new Vector2(p.position.x, p.position.z), at) < 0.5f);
+            Assert.Contains(LANMapManager.Instance.brushPlayerPoints, p => Flat(p.position, bob.transform.position) < 0.5f);
             Do("wait 1.5");
             Assert.True(bob.isOnTheGround);
         }
