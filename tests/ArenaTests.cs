@@ -196,8 +196,14 @@ namespace Tests
         public void BombsExplodeStonesCrossAndVanishAndTheFlockFlies()
         {
             Play();
-            GroupObject bird = UnityEngine.Object.FindObjectOfType<GroupObject>();
+            GroupObject[] birds = UnityEngine.Object.FindObjectsOfType<GroupObject>();
+            GroupObject bird = birds[0];
             Vector3 birdStart = bird.transform.position;
+            for (int i = 0; i < 40; i++)
+            {
+                birds[1].transform.position = bird.transform.position;
+                Do("wait 0.01");
+            }
             bool bomb = false, boom = false, stoneGone = false;
             FlyStone stone = null;
             for (int i = 0; i < 60 && !(boom && stoneGone); i++)

@@ -5,6 +5,7 @@ using Assets.Game.Scripts.Data;
 using System.Linq;
 using Assets.Game.Scripts.GameLogicSystem;
 using Assets.Game.Scripts.Player.Computer;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
@@ -83,11 +84,16 @@ namespace Tests
         }
 
         [Fact]
-        public void FreeGoldWithNoVideoLoadedStillOpensTheBoxThenWaitsTheIntervalOfTheClaimCount()
+        public void FreeGoldWithNoVideoLoadedFailsThenAWatchedOneOpensTheBoxAndWaitsTheIntervalOfTheClaimCount()
         {
             ToResults(0, d => d.getGoldBoxNumber = 1);
+            AdService.Fill = true;
+            string failed = Do("press but_PlayAd", "show");
+            Assert.Contains("Alert=\"Video load failed\"", failed);
+            Assert.DoesNotContain("UIGoldBox", failed);
+            Assert.Equal(1, data.getGoldBoxNumber);
             long before = DateTime.Now.Ticks;
-            Assert.Contains("lab_GetGold=\"200\"", Do("press but_PlayAd", "show"));
+            Assert.Contains("lab_GetGold=\"200\"", Do("press but_AlertOK", "press but_PlayAd", "show"));
             Assert.Equal(2, data.getGoldBoxNumber);
             TimeSpan wait = new TimeSpan(data.nextGetGoldBoxTime - before);
             Assert.InRange(wait.TotalMinutes, 10, 10.1);

@@ -140,7 +140,8 @@ namespace Tests
         public void CarChoiceSavesTheSwipedCarAndReloadsWithIt()
         {
             Boot(d => d.ownedCarIDs = new List<int> { 1, 2 });
-            Do("press but_SelectCar", "swipe -200", "swipe -200");
+            Assert.Contains("sounds: Sound_ChangeSelect", Do("press but_SelectCar", "show"));
+            Do("swipe -200", "swipe -200");
             Assert.Contains("lab_CarName=\"GREEN CAR\"", Do("show"));
             Do("press but_Confirm", "wait 3");
             Assert.Equal(2, Reread().selectCarID);

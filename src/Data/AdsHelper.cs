@@ -97,6 +97,10 @@ namespace Assets.Game.Scripts.Data
         {
             string id = "YOUR_INTERSTITIAL_AD_UNIT_ID";
 
+            if (_interstitialAd != null)
+            {
+                _interstitialAd.Destroy();
+            }
             _interstitialAd = new InterstitialAd(id);
 
             // Called when an ad request has successfully loaded.
@@ -176,7 +180,7 @@ namespace Assets.Game.Scripts.Data
                 // requested.
                 if (null != callback)
                 {
-                    callback(true, "Video load failed");
+                    callback(false, "Video load failed");
                 }
 
                 Debuger.Log("[AdsHelper]: Video load failed");

@@ -42,6 +42,10 @@ namespace Assets.Game.Scripts.Data
                 while ((line = sr.ReadLine()) != null)
                 {
                     string[] sp = line.Split('|');
+                    if (sp.Length < 2)
+                    {
+                        continue;
+                    }
 
                     if (!_multLanguagePack.ContainsKey(sp[0]))
                     {

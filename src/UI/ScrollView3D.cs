@@ -94,6 +94,7 @@ namespace Assets.Game.Scripts.UI
         {
             clearList();
             createList();
+            _currentSelectId = -1;
 
             // Last slot position; the group is rebounded into the range -_groupTotalWidth to 0.
             _groupTotalWidth = (_list.Length - 1) * width;

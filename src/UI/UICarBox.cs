@@ -167,7 +167,7 @@ namespace Assets.Game.Scripts.UI
             // 销毁上一次有可能存在的实体车
             if (_currentGetCar != null)
             {
-                Destroy(_currentGetCar);
+                Destroy(_currentGetCar.myGameObject);
             }
 
             // 实体化车

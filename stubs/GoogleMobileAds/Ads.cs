@@ -49,6 +49,11 @@ namespace GoogleMobileAds.Api
             return _loaded;
         }
 
+        public void Destroy()
+        {
+            _loaded = false;
+        }
+
         public void Show()
         {
             if (!_loaded)

@@ -27,7 +27,10 @@ namespace Assets.Game.Scripts.Map.Group.Steering
                 _faceto = groupObject.controller.myTransform.position - groupObject.perception.groupObjects[i].controller.myTransform.position;
                 _dis = _faceto.magnitude;
 
-                velocity += (_faceto.normalized / _dis);
+                if (_dis > 0f)
+                {
+                    velocity += (_faceto.normalized / _dis);
+                }
 
                 if (_dis < rejectDistance)
                 {
