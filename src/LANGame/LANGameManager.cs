@@ -351,8 +351,8 @@ namespace Assets.Game.Scripts.LANGame
             ELROREL.Core.gbb.GetSoundManager.PlayEF(GlobalRes.Instance.Sound_Collision);
             if (isBigCrash)
             {
-                var obj = (GameObject)Instantiate(GlobalRes.Instance.Effect_CollisionBig, position, Quaternion.identity);
-                obj.GetComponent<Effect.CarPart>().SetColor(blockColor);
+                var effect = Instantiate(GlobalRes.Instance.Effect_CollisionBig, position, Quaternion.identity);
+                effect.GetComponent<Effect.CarPart>().SetColor(blockColor);
             }
             else
             {

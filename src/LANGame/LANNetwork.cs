@@ -149,7 +149,7 @@ namespace Assets.Game.Scripts.LANGame
                 }
                 Quaternion rotation = Quaternion.Euler(point.eulerAngles);
                 GameObject[] prefabs = GlobalRes.Instance.LAN_Cars;
-                GameObject go = (GameObject)Instantiate(prefabs[conn.connectionId % prefabs.Length], point.position, rotation);
+                GameObject go = Instantiate(prefabs[conn.connectionId % prefabs.Length], point.position, rotation);
                 LANPlayerObject player = go.GetComponent<LANPlayerObject>();
                 player.Networknickname = conn.connectionId == 0 ? GameLocalDataHelper.Instance.data.nickname : conn.address;
                 NetworkServer.AddPlayerForConnection(conn, go, 0);

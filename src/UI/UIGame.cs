@@ -151,7 +151,7 @@ namespace Assets.Game.Scripts.UI
             {
                 return;
             }
-            GameObject go = Instantiate(_Instance.pre_UIBubble) as GameObject;
+            GameObject go = Instantiate(_Instance.pre_UIBubble);
             UIBubble uiBubble = go.GetComponent<UIBubble>();
             uiBubble.SetExpression(_Instance, player, type);
         }
@@ -162,8 +162,8 @@ namespace Assets.Game.Scripts.UI
             {
                 return;
             }
-            GameObject go = Instantiate(_Instance.pre_UIItemTips) as GameObject;
-            UIItemTips uiItemTips = go.GetComponent<UIItemTips>(); ;
+            GameObject go = Instantiate(_Instance.pre_UIItemTips);
+            UIItemTips uiItemTips = go.GetComponent<UIItemTips>();
             uiItemTips.Reset(text, color, _Instance, playerObject);
         }
 
@@ -173,7 +173,7 @@ namespace Assets.Game.Scripts.UI
             {
                 return;
             }
-            GameObject go = Instantiate(_Instance.pre_UIKillTips) as GameObject;
+            GameObject go = Instantiate(_Instance.pre_UIKillTips);
             UIKillTips uiKillTips = go.GetComponent<UIKillTips>();
             uiKillTips.Reset(KILL_TIPS_TEXTS[UnityEngine.Random.Range(0, KILL_TIPS_TEXTS.Length)], _Instance.myTransform, _Instance.pos_Tips_LEFTTOP, _Instance.pos_Tips_RIGHTBOTTOM, _Instance.lab_Score.worldCenter);
         }

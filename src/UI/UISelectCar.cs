@@ -48,7 +48,7 @@ namespace Assets.Game.Scripts.UI
 			destroyScrollView3D ();
 			// Instantiated without a parent, so closing this UI doesn't remove it. Every exit
 			// destroys it explicitly.
-			_scrollView3D = (Instantiate (prefab_ScrollView3D) as GameObject).GetComponent <ScrollView3D> ();
+			_scrollView3D = Instantiate (prefab_ScrollView3D).GetComponent <ScrollView3D> ();
 			_scrollView3D.Reset (_currentSelectCarID);
 			_scrollView3D.onChangeSelectIdHandler += onChangeSelectHandler;
 			// The stored selection is treated as unlocked, so Confirm starts enabled.

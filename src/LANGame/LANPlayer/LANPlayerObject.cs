@@ -715,7 +715,7 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 
 			NetworkWriter networkWriter = new NetworkWriter();
 			networkWriter.Write((short)0);
-			networkWriter.Write((short)((ushort)5));
+			networkWriter.Write((short)5);
 			networkWriter.WritePackedUInt32((uint)LANPlayerObject.kCmdCmd_ResurrectionPlayer);
 			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
 			networkWriter.Write(delay);
@@ -738,7 +738,7 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 
 			NetworkWriter networkWriter = new NetworkWriter();
 			networkWriter.Write((short)0);
-			networkWriter.Write((short)((ushort)5));
+			networkWriter.Write((short)5);
 			networkWriter.WritePackedUInt32((uint)LANPlayerObject.kCmdCmd_PlayerDied);
 			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
 			SendCommandInternal(networkWriter, 0, "Cmd_PlayerDied");
@@ -760,7 +760,7 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 
 			NetworkWriter networkWriter = new NetworkWriter();
 			networkWriter.Write((short)0);
-			networkWriter.Write((short)((ushort)5));
+			networkWriter.Write((short)5);
 			networkWriter.WritePackedUInt32((uint)LANPlayerObject.kCmdCmd_SetIsOnTheGround);
 			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
 			networkWriter.Write(isOnTheGround);
@@ -783,7 +783,7 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 
 			NetworkWriter networkWriter = new NetworkWriter();
 			networkWriter.Write((short)0);
-			networkWriter.Write((short)((ushort)5));
+			networkWriter.Write((short)5);
 			networkWriter.WritePackedUInt32((uint)LANPlayerObject.kCmdCmd_SetLastCollisionPlayer);
 			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
 			networkWriter.Write(player);
@@ -807,7 +807,7 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 
 			NetworkWriter networkWriter = new NetworkWriter();
 			networkWriter.Write((short)0);
-			networkWriter.Write((short)((ushort)5));
+			networkWriter.Write((short)5);
 			networkWriter.WritePackedUInt32((uint)LANPlayerObject.kCmdCmd_SwitchFlipCarShader);
 			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
 			SendCommandInternal(networkWriter, 0, "Cmd_SwitchFlipCarShader");
@@ -829,7 +829,7 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 
 			NetworkWriter networkWriter = new NetworkWriter();
 			networkWriter.Write((short)0);
-			networkWriter.Write((short)((ushort)5));
+			networkWriter.Write((short)5);
 			networkWriter.WritePackedUInt32((uint)LANPlayerObject.kCmdCmd_ResetFlip);
 			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
 			SendCommandInternal(networkWriter, 0, "Cmd_ResetFlip");
@@ -905,7 +905,7 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 
 			NetworkWriter networkWriter = new NetworkWriter();
 			networkWriter.Write((short)0);
-			networkWriter.Write((short)((ushort)2));
+			networkWriter.Write((short)2);
 			networkWriter.WritePackedUInt32((uint)LANPlayerObject.kRpcRpc_Reset);
 			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
 			networkWriter.Write(position);
@@ -923,7 +923,7 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 
 			NetworkWriter networkWriter = new NetworkWriter();
 			networkWriter.Write((short)0);
-			networkWriter.Write((short)((ushort)2));
+			networkWriter.Write((short)2);
 			networkWriter.WritePackedUInt32((uint)LANPlayerObject.kRpcRpc_ShakeCamera);
 			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
 			SendRPCInternal(networkWriter, 0, "Rpc_ShakeCamera");
@@ -939,7 +939,7 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 
 			NetworkWriter networkWriter = new NetworkWriter();
 			networkWriter.Write((short)0);
-			networkWriter.Write((short)((ushort)2));
+			networkWriter.Write((short)2);
 			networkWriter.WritePackedUInt32((uint)LANPlayerObject.kRpcRpc_SetLastCollisionPlayer);
 			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
 			networkWriter.Write(player);
@@ -957,7 +957,7 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 
 			NetworkWriter networkWriter = new NetworkWriter();
 			networkWriter.Write((short)0);
-			networkWriter.Write((short)((ushort)2));
+			networkWriter.Write((short)2);
 			networkWriter.WritePackedUInt32((uint)LANPlayerObject.kRpcRpc_SwitchFlipCarShader);
 			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
 			SendRPCInternal(networkWriter, 0, "Rpc_SwitchFlipCarShader");
@@ -973,7 +973,7 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 
 			NetworkWriter networkWriter = new NetworkWriter();
 			networkWriter.Write((short)0);
-			networkWriter.Write((short)((ushort)2));
+			networkWriter.Write((short)2);
 			networkWriter.WritePackedUInt32((uint)LANPlayerObject.kRpcRpc_ResetFlip);
 			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
 			SendRPCInternal(networkWriter, 0, "Rpc_ResetFlip");
@@ -989,7 +989,7 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 
 			NetworkWriter networkWriter = new NetworkWriter();
 			networkWriter.Write((short)0);
-			networkWriter.Write((short)((ushort)2));
+			networkWriter.Write((short)2);
 			networkWriter.WritePackedUInt32((uint)LANPlayerObject.kRpcRpc_AddForce);
 			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
 			networkWriter.Write(force);

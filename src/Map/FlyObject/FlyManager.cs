@@ -45,7 +45,7 @@ namespace Assets.Game.Scripts.Map.FlyObject
 
                 BrushPoint bp = brushPoints[Random.Range(0, brushPoints.Length)];
 
-                GameObject go = (GameObject)Instantiate(prefab_FlyObject, bp.position, Quaternion.Euler(bp.eulerAngles));
+                GameObject go = Instantiate(prefab_FlyObject, bp.position, Quaternion.Euler(bp.eulerAngles));
                 FlyObjectBase fly = go.GetComponent<FlyObjectBase>();
                 // The object destroys itself while flyManager is null, so it needs this reference
                 // set here after it is spawned.

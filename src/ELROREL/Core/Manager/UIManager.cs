@@ -30,7 +30,7 @@ namespace ELROREL.Core.Manager
             GameObject go;
             if (!_buffer.TryGetValue(name, out go) || go == null)
             {
-                go = (GameObject)Instantiate(Resources.Load<GameObject>("UI/" + name));
+                go = Instantiate(Resources.Load<GameObject>("UI/" + name));
                 go.name = name;
                 go.transform.parent = uiRoot;
                 _buffer[name] = go;
