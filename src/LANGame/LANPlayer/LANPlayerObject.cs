@@ -315,23 +315,23 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 		/// struct keeps its default zero values, and runControl then skips the force.
 		/// </summary>
 		private ControlInfo getControlInfo () {
-			ControlInfo _c = new ControlInfo ();
+			ControlInfo controlInfo = new ControlInfo ();
 
 			//設定方向
 			if (keyLeft == true) {
-				_c.steering = -steeringForce;
+				controlInfo.steering = -steeringForce;
 			} else if (keyRight == true) {
-				_c.steering = steeringForce;
+				controlInfo.steering = steeringForce;
 			}
 
 			//設定前進後退
 			if (keyUp == true) {
-				_c.forward = forwardForce;
+				controlInfo.forward = forwardForce;
 			} else if (keyDown == true) {
-				_c.forward = backwardForce;
+				controlInfo.forward = backwardForce;
 			}
 
-			return _c;
+			return controlInfo;
 		}
 
 		//控制移動
@@ -598,43 +598,35 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 		private static int kRpcRpc_ResetFlip;
 		private static int kRpcRpc_AddForce;
 
-		private void UNetVersion() {}
-
 		public bool Networkactive
 		{
 			get { return active; }
-			[param: System.Runtime.InteropServices.In]
 			set { SetSyncVar(value, ref active, 1u); }
 		}
 		public string Networknickname
 		{
 			get { return nickname; }
-			[param: System.Runtime.InteropServices.In]
 			set { SetSyncVar(value, ref nickname, 2u); }
 		}
 		public int Networkscore
 		{
 			get { return score; }
-			[param: System.Runtime.InteropServices.In]
 			set { SetSyncVar(value, ref score, 4u); }
 		}
 		public bool NetworkisOnTheGround
 		{
 			get { return isOnTheGround; }
-			[param: System.Runtime.InteropServices.In]
 			set {
-				var newValue = value;
-				var dirtyFlag = 8;
 				// On a host the server and local client share this object, so the hook is invoked
 				// here directly; syncVarHookGuard stops the recursion when the hook itself assigns
 				// NetworkisOnTheGround.
-				if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+				if (NetworkServer.localClientActive && !syncVarHookGuard)
 				{
-					base.syncVarHookGuard = true;
+					syncVarHookGuard = true;
 					onIsOnTheGroundUpdate(value);
-					base.syncVarHookGuard = false;
+					syncVarHookGuard = false;
 				}
-				SetSyncVar(newValue, ref isOnTheGround, (uint)dirtyFlag);
+				SetSyncVar(value, ref isOnTheGround, 8u);
 			}
 		}
 
@@ -1044,48 +1036,48 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 				writer.Write(isOnTheGround);
 				return true;
 			}
-			bool flag5 = false;
+			bool wroteDirtyBits = false;
 			if ((syncVarDirtyBits & 1U) != 0U)
 			{
-				if (!flag5)
+				if (!wroteDirtyBits)
 				{
 					writer.WritePackedUInt32(syncVarDirtyBits);
-					flag5 = true;
+					wroteDirtyBits = true;
 				}
 				writer.Write(active);
 			}
 			if ((syncVarDirtyBits & 2U) != 0U)
 			{
-				if (!flag5)
+				if (!wroteDirtyBits)
 				{
 					writer.WritePackedUInt32(syncVarDirtyBits);
-					flag5 = true;
+					wroteDirtyBits = true;
 				}
 				writer.Write(nickname);
 			}
 			if ((syncVarDirtyBits & 4U) != 0U)
 			{
-				if (!flag5)
+				if (!wroteDirtyBits)
 				{
 					writer.WritePackedUInt32(syncVarDirtyBits);
-					flag5 = true;
+					wroteDirtyBits = true;
 				}
 				writer.WritePackedUInt32((uint) score);
 			}
 			if ((syncVarDirtyBits & 8U) != 0U)
 			{
-				if (!flag5)
+				if (!wroteDirtyBits)
 				{
 					writer.WritePackedUInt32(syncVarDirtyBits);
-					flag5 = true;
+					wroteDirtyBits = true;
 				}
 				writer.Write(isOnTheGround);
 			}
-			if (!flag5)
+			if (!wroteDirtyBits)
 			{
 				writer.WritePackedUInt32(syncVarDirtyBits);
 			}
-			return flag5;
+			return wroteDirtyBits;
 		}
 
 		public override void OnDeserialize(NetworkReader reader, bool initialState)
@@ -1098,22 +1090,22 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer {
 				isOnTheGround = reader.ReadBoolean();
 				return;
 			}
-			int num = (int) reader.ReadPackedUInt32();
-			if ((num & 1) != 0)
+			uint dirtyBits = reader.ReadPackedUInt32();
+			if ((dirtyBits & 1) != 0)
 			{
 				active = reader.ReadBoolean();
 			}
-			if ((num & 2) != 0)
+			if ((dirtyBits & 2) != 0)
 			{
 				nickname = reader.ReadString();
 			}
-			if ((num & 4) != 0)
+			if ((dirtyBits & 4) != 0)
 			{
 				score = (int) reader.ReadPackedUInt32();
 			}
 			// The dirty bits 1, 2, 4 and 8 must match the SetSyncVar flags in the Network* setters
 			// and the order written in OnSerialize; changing one side alone desyncs the stream.
-			if ((num & 8) != 0)
+			if ((dirtyBits & 8) != 0)
 			{
 				// isOnTheGround is read only through its hook, which assigns the field; the other
 				// SyncVars are assigned directly.
