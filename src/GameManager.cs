@@ -439,7 +439,7 @@ namespace Assets.Game.Scripts{
 		void calculatePlayerToPlayerCollisionInfo(PlayerToPlayerCollisionInfo ptp){
 			// At a full anger value of 100, a hit involving the person triggers the anger move
 			// instead of the normal knockback.
-			if(AngrySystem.Instance.currentAngryValue == 100 
+			if(AngrySystem.Instance.currentAngryValue == AngrySystem.MAX_ANGRY_VALUE 
 				&& (ptp.playerA is Person || ptp.playerB is Person))
 			{
 				AngrySystem.Instance.OpenAngryOperation();
@@ -606,7 +606,7 @@ namespace Assets.Game.Scripts{
 			for(int i = players.Count - 1; i >= 0; i--){//有些玩家最初会有初速度，因而离开刷新点位置比较远，我们只检查他们是否超过了最大边界
 				// Compares squared distance from the world origin, so the limit is a radius of
 				// 1000 units.
-				if(players[i].controller.myRigidbody.position.sqrMagnitude >= 1000 * 1000)
+				if(players[i].controller.myRigidbody.position.sqrMagnitude >= MapManager.SQR_MAX_BOUNDARY)
 				{
 					// Iterating backwards still works when DiePlayer removes a computer car from
 					// the list.

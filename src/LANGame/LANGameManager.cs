@@ -296,9 +296,8 @@ namespace Assets.Game.Scripts.LANGame
             {
                 if (players[i].active)
                 {
-                    // A squared distance of 1000000 from the world origin means 1000 units.
-                    // Players that far out are counted as dead.
-                    if (players[i].controller.myRigidbody.position.sqrMagnitude >= 1000000)
+                    // Players 1000 units or more from the world origin are counted as dead.
+                    if (players[i].controller.myRigidbody.position.sqrMagnitude >= Map.MapManager.SQR_MAX_BOUNDARY)
                     {
                         PlayerDied(players[i]);
                     }

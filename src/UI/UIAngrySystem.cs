@@ -109,12 +109,12 @@ namespace Assets.Game.Scripts.UI
             {
                 _currentAngryValue++;
                 // Rage is on a 0..100 scale; for example 40 shows as a bar at 0.4.
-                pb_AngryValueProgressBar.value = _currentAngryValue / 100f;
+                pb_AngryValueProgressBar.value = (float)_currentAngryValue / AngrySystem.MAX_ANGRY_VALUE;
             }
             else
             {
                 // 判断是否达到愤怒值的最高值，爆炸特效
-                if (_currentAngryValue == 100 && !par_Fire.isPlaying)
+                if (_currentAngryValue == AngrySystem.MAX_ANGRY_VALUE && !par_Fire.isPlaying)
                 {
                     par_Fire.Play();
                 }
