@@ -92,15 +92,15 @@ namespace Assets.Game.Scripts.Data
             _data = new GameLocalData();
 
             //读取Json数据
-            string jsonS = PlayerPrefs.GetString("_data");
-            Debuger.Log("[GameLocalData]:" + jsonS);
+            string json = PlayerPrefs.GetString("_data");
+            Debuger.Log("[GameLocalData]:" + json);
 
-            if (!string.IsNullOrEmpty(jsonS))
+            if (!string.IsNullOrEmpty(json))
             {
                 try
                 {
                     // If parsing throws, _data keeps the defaults created above.
-                    _data = JsonUtility.FromJson<GameLocalData>(jsonS);
+                    _data = JsonUtility.FromJson<GameLocalData>(json);
                 }
                 catch (Exception e)
                 {
@@ -134,9 +134,9 @@ namespace Assets.Game.Scripts.Data
             {
                 try
                 {
-                    string jsonS = JsonUtility.ToJson(_data);
-                    Debuger.Log("[GameLocalData]:" + jsonS);
-                    PlayerPrefs.SetString("_data", jsonS);
+                    string json = JsonUtility.ToJson(_data);
+                    Debuger.Log("[GameLocalData]:" + json);
+                    PlayerPrefs.SetString("_data", json);
                     PlayerPrefs.Save();
                 }
                 catch (Exception e)

@@ -118,17 +118,17 @@ namespace Assets.Game.Scripts.Item
                     // Reset before the spawn attempt, so if every point is occupied the next try
                     // waits another full interval.
                     _brushItemTimer = 0;
-                    List<Vector3> brushItemPointsTmp = new List<Vector3> ();
+                    List<Vector3> freeBrushItemPoints = new List<Vector3> ();
                     for (int i = 0; i < GameManager.Instance.mapManager.brushItemPoints.Length; i++) {
                         // Skips spawn points with a player within range 3 so an item never appears
                         // on top of someone.
                         if (!GameManager.Instance.ContainsPlayerInThePointRange (GameManager.Instance.mapManager.brushItemPoints [i], 3)) {
-                            brushItemPointsTmp.Add (GameManager.Instance.mapManager.brushItemPoints [i]);
+                            freeBrushItemPoints.Add (GameManager.Instance.mapManager.brushItemPoints [i]);
                         }
                     }
                     // With no free point nothing spawns and no sound plays.
-                    if (brushItemPointsTmp.Count > 0) {
-                        GameObject.Instantiate (GlobalRes.Instance.Prefab_Item, brushItemPointsTmp [Random.Range (0, brushItemPointsTmp.Count)], Quaternion.identity);
+                    if (freeBrushItemPoints.Count > 0) {
+                        GameObject.Instantiate (GlobalRes.Instance.Prefab_Item, freeBrushItemPoints [Random.Range (0, freeBrushItemPoints.Count)], Quaternion.identity);
                         gbb.GetSoundManager.PlayEF (GlobalRes.Instance.Sound_BrushItem, 1f);
                     }
                 } else {

@@ -322,14 +322,14 @@ namespace Assets.Game.Scripts.LANGame
         {
             // Only x and z are compared, so height is ignored. A player high above a point still
             // counts as inside the range.
-            var p1 = new Vector2(point.x, point.z);
-            LANPlayerObject pPlayer;
+            var p = new Vector2(point.x, point.z);
+            LANPlayerObject playerObject;
             for (int i = players.Count - 1; i >= 0; i--)
             {
-                pPlayer = players[i];
-                if (pPlayer.active)
+                playerObject = players[i];
+                if (playerObject.active)
                 {
-                    if (Vector2.Distance(p1, new Vector2(pPlayer.controller.myRigidbody.position.x, pPlayer.controller.myRigidbody.position.z)) <= radius)
+                    if (Vector2.Distance(p, new Vector2(playerObject.controller.myRigidbody.position.x, playerObject.controller.myRigidbody.position.z)) <= radius)
                     {
                         return true;
                     }

@@ -165,10 +165,10 @@ namespace Assets.Game.Scripts.UI
 
             // Box scale grows from 1 up to 6 and stops at 100 clicks; for example 40 clicks gives
             // 0.4 * 5 + 1 = 3.
-            float _scale = number / 100f;
-            float _finalscale = (_scale > 1f ? 1f : _scale) * 5 + 1;
+            float scale = number / 100f;
+            float finalScale = (scale > 1f ? 1f : scale) * 5 + 1;
 
-            tran_AngryBox.localScale = new Vector3(_finalscale, _finalscale, _finalscale);
+            tran_AngryBox.localScale = new Vector3(finalScale, finalScale, finalScale);
 
         }
 

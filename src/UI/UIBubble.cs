@@ -53,22 +53,22 @@ namespace Assets.Game.Scripts.UI
             // player.
             setFollow();
 
-            string[] _name = null;
+            string[] spriteNames = null;
             switch (type)
             {
                 case ExpressionType.Bored:
-                    _name = UIGame.BOREDS;
+                    spriteNames = UIGame.BOREDS;
                     break;
                 case ExpressionType.Angry:
-                    _name = UIGame.ANGRES;
+                    spriteNames = UIGame.ANGRES;
                     break;
                 case ExpressionType.Panic:
-                    _name = UIGame.PANICS;
+                    spriteNames = UIGame.PANICS;
                     break;
             }
             // The name array stays null for any ExpressionType not listed in the switch, and this
             // line would then throw.
-            spr_Expression.spriteName = _name[Random.Range(0, _name.Length)];
+            spr_Expression.spriteName = spriteNames[Random.Range(0, spriteNames.Length)];
             spr_Expression.MakePixelPerfect();
             playTween.Play(true);
         }

@@ -144,17 +144,17 @@ namespace Assets.Game.Scripts.UI
             twe_White.Play(true);
 
             // 获取所有的车辆id
-            List<int> _tempCarIds = new List<int>();
+            List<int> notOwnedCarIds = new List<int>();
             for (int i = 0; i < GlobalRes.Instance.Cars.Length; i++)
             {
                 if (!GameLocalDataHelper.Instance.data.ownedCarIDs.Contains(GlobalRes.Instance.Cars[i].id))
                 {
-                    _tempCarIds.Add(GlobalRes.Instance.Cars[i].id);
+                    notOwnedCarIds.Add(GlobalRes.Instance.Cars[i].id);
                 }
             }
 
             // 从临时数组中拿出一个随机车辆
-            _currentGetCarId = _tempCarIds[Random.Range(0, _tempCarIds.Count)];
+            _currentGetCarId = notOwnedCarIds[Random.Range(0, notOwnedCarIds.Count)];
 
             // 判断是否拿到重复车辆
             if (!GameLocalDataHelper.Instance.data.ownedCarIDs.Contains(_currentGetCarId))
@@ -183,16 +183,16 @@ namespace Assets.Game.Scripts.UI
             _currentGetCar.myRigidbody.isKinematic = true;
             _currentGetCar.GetComponent<Collider>().enabled = false;
 
-            Transform _col = _currentGetCar.myTransform.FindChild("collision");
-            if (_col != null)
+            Transform collision = _currentGetCar.myTransform.FindChild("collision");
+            if (collision != null)
             {
-                Destroy(_col.gameObject);
+                Destroy(collision.gameObject);
             }
 
-            Transform _eff = _currentGetCar.myTransform.FindChild("effect");
-            if (_eff != null)
+            Transform effect = _currentGetCar.myTransform.FindChild("effect");
+            if (effect != null)
             {
-                Destroy(_eff.gameObject);
+                Destroy(effect.gameObject);
             }
             // No null check here, so every car prefab needs a "triggerpoint" child.
             Destroy(_currentGetCar.myTransform.FindChild("triggerpoint").gameObject);

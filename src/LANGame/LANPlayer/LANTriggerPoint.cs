@@ -21,12 +21,12 @@ namespace Assets.Game.Scripts.LANGame.LANPlayer
         {
             if (col.CompareTag("Boundary"))
             {
-                TriggerCollision temp = col.GetComponent<TriggerCollision>();
-                if (temp != null)
+                TriggerCollision triggerCollision = col.GetComponent<TriggerCollision>();
+                if (triggerCollision != null)
                 {
                     // The boundary effect is created before Died() so it still gets the controller
                     // the player had at the moment of death.
-                    temp.CreateEffect(playerObject.controller);
+                    triggerCollision.CreateEffect(playerObject.controller);
                 }
 
                 playerObject.Died();

@@ -42,14 +42,14 @@ namespace Assets.Game.Scripts.Map.Group
 
                 Collider[] cols = Physics.OverlapSphere(_myGroupObject.controller.myTransform.position, radius, layerMask);
 
-                GroupObject temp = null;
+                GroupObject groupObject = null;
                 for (int i = 0; i < cols.Length; ++i)
                 {
-                    temp = cols[i].GetComponent<GroupObject>();
+                    groupObject = cols[i].GetComponent<GroupObject>();
                     // The agent itself is left out, so it does not count as its own neighbour.
-                    if (temp != null && temp != _myGroupObject)
+                    if (groupObject != null && groupObject != _myGroupObject)
                     {
-                        _groupObjects.Add(temp);
+                        _groupObjects.Add(groupObject);
                     }
                 }
             }

@@ -14,17 +14,17 @@ namespace Assets.Game.Scripts.Map.Group.Steering
         {
             velocity = Vector3.zero;
             _center = Vector3.zero;
-            int _count = 0;
+            int count = 0;
 
             for (int i = groupObject.perception.groupObjects.Count - 1; i >= 0; --i)
             {
                 _center += groupObject.perception.groupObjects[i].controller.myTransform.position;
-                ++_count;
+                ++count;
             }
 
-            if (_count > 0)
+            if (count > 0)
             {
-                _center /= _count;
+                _center /= count;
                 // Desired velocity minus current velocity, so an agent already moving at full
                 // speed toward the centre gets no extra push.
                 velocity = (_center - groupObject.controller.myTransform.position).normalized * groupObject.maxVelocity - groupObject.velocity;

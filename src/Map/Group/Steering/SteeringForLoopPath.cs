@@ -17,9 +17,9 @@ namespace Assets.Game.Scripts.Map.Group.Steering
         /// <summary>
         /// Step direction used in PingPong mode: +1 or -1.
         /// </summary>
-        private int _ppPlus;
+        private int _pingPongStep;
 
-        private Vector3 _dis;
+        private Vector3 _offset;
 
         public override void Init(GroupObject go)
         {
@@ -27,7 +27,7 @@ namespace Assets.Game.Scripts.Map.Group.Steering
             _sqrArriveDistance = arriveDistance * arriveDistance;
 
             _currentPointIndex = 0;
-            _ppPlus = 1;
+            _pingPongStep = 1;
         }
 
         public override Vector3 Velocity()
@@ -36,9 +36,9 @@ namespace Assets.Game.Scripts.Map.Group.Steering
 
             // The offset to the target point is taken before the index moves, so on the arriving
             // frame the agent still steers toward the point it just reached.
-            _dis = GroupObjectManager.Instance.points[_currentPointIndex] - groupObject.controller.myTransform.position;
+            _offset = GroupObjectManager.Instance.points[_currentPointIndex] - groupObject.controller.myTransform.position;
 
-            if (_dis.sqrMagnitude < _sqrArriveDistance)
+            if (_offset.sqrMagnitude < _sqrArriveDistance)
             {
                 if (mode == LoopMode.Loop)
                 {
@@ -53,21 +53,21 @@ namespace Assets.Game.Scripts.Map.Group.Steering
                 {
                     // The bounce jumps to the second or second-to-last point; with 4 points it
                     // goes 0,1,2,3,2,1,0,1 and so on.
-                    _currentPointIndex += _ppPlus;
+                    _currentPointIndex += _pingPongStep;
                     if (_currentPointIndex < 0)
                     {
                         _currentPointIndex = 1;
-                        _ppPlus = 1;
+                        _pingPongStep = 1;
                     }
                     else if (_currentPointIndex > GroupObjectManager.Instance.points.Length - 1)
                     {
                         _currentPointIndex = GroupObjectManager.Instance.points.Length - 2;
-                        _ppPlus = -1;
+                        _pingPongStep = -1;
                     }
                 }
             }
 
-            velocity = _dis.normalized * groupObject.maxVelocity - groupObject.velocity;
+            velocity = _offset.normalized * groupObject.maxVelocity - groupObject.velocity;
 
             return velocity * weight;
         }
