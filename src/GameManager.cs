@@ -509,8 +509,8 @@ namespace Assets.Game.Scripts{
 					{
 					Vector3 brushPoint = brushPoints[UnityEngine.Random.Range(0,brushPoints.Count)];
 					brushPoint.y += 6;
-					GameObject brushCarPrefab = GameObject.Instantiate(GlobalRes.Instance.Cars[UnityEngine.Random.Range(0,GlobalRes.Instance.Cars.Length)].gameObject,brushPoint,Quaternion.Euler(Vector3.up * UnityEngine.Random.value * 360f));
-					Computer comp = brushCarPrefab.AddComponent<Computer>();
+					GameObject brushCar = GameObject.Instantiate(GlobalRes.Instance.Cars[UnityEngine.Random.Range(0,GlobalRes.Instance.Cars.Length)].gameObject,brushPoint,Quaternion.Euler(Vector3.up * UnityEngine.Random.value * 360f));
+					Computer comp = brushCar.AddComponent<Computer>();
 					setComputerAI(comp);
 					comp.Reset();
 					players.Add(comp);
@@ -583,8 +583,8 @@ namespace Assets.Game.Scripts{
 			int id = GetSelectCarID();
 			// Spawn point 0 is for the person and points 1–3 for the starting computer cars, so
 			// the map needs at least four points.
-			GameObject playerPrefab = GameObject.Instantiate(GlobalRes.Instance.Cars[id].gameObject,mapManager.brushPlayerPoints[0].position,Quaternion.Euler(mapManager.brushPlayerPoints[0].eulerAngles));
-			Person p = playerPrefab.AddComponent<Person>();
+			GameObject playerCar = GameObject.Instantiate(GlobalRes.Instance.Cars[id].gameObject,mapManager.brushPlayerPoints[0].position,Quaternion.Euler(mapManager.brushPlayerPoints[0].eulerAngles));
+			Person p = playerCar.AddComponent<Person>();
 			p.Reset();
 			players.Add(p);
 			person = p;
@@ -595,8 +595,8 @@ namespace Assets.Game.Scripts{
 		}
 
 		void createComputer(int index){
-			GameObject playerPrefab = GameObject.Instantiate(GlobalRes.Instance.Cars[UnityEngine.Random.Range(0,GlobalRes.Instance.Cars.Length)].gameObject,mapManager.brushPlayerPoints[index].position,Quaternion.Euler(mapManager.brushPlayerPoints[index].eulerAngles));
-			Computer comp = playerPrefab.AddComponent<Computer>();
+			GameObject computerCar = GameObject.Instantiate(GlobalRes.Instance.Cars[UnityEngine.Random.Range(0,GlobalRes.Instance.Cars.Length)].gameObject,mapManager.brushPlayerPoints[index].position,Quaternion.Euler(mapManager.brushPlayerPoints[index].eulerAngles));
+			Computer comp = computerCar.AddComponent<Computer>();
 			setComputerAI(comp);
 			comp.Reset();
 			players.Add(comp);

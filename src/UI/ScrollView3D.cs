@@ -37,7 +37,7 @@ namespace Assets.Game.Scripts.UI
         private float _worldLeftBoundary;
         private float _worldRightBoundary;
         private float _screenToWorld;
-        private Vector3 _tempRotate;
+        private Vector3 _rotateStep;
         private int _currentSelectId;
         private float _halfWidth;
         private float _groupSelectTotalLength;
@@ -169,12 +169,12 @@ namespace Assets.Game.Scripts.UI
 
         private void rotateItem()
         {
-            _tempRotate = Vector3.zero;
-            _tempRotate.y = rotateSpeed * Time.deltaTime;
+            _rotateStep = Vector3.zero;
+            _rotateStep.y = rotateSpeed * Time.deltaTime;
             // Only the dice and owned cars spin.
             for (int i = 0; i <= _ownedBoundaryIndex; i++)
             {
-                _list[i].myTransform.Rotate(_tempRotate);
+                _list[i].myTransform.Rotate(_rotateStep);
             }
         }
 
