@@ -17,7 +17,7 @@ namespace Assets.Game.Scripts.Data
         /// language.
         /// </summary>
         public int language;
-        public bool isEnableListener;//是否开启震动
+        public bool isEnableListener;//是否开启声音
         public bool isEnableShadow;//是否开启阴影效果
         public int guid;//当前创建的唯一ID
         public int gold;//当前金币数量

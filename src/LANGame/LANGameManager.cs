@@ -133,7 +133,7 @@ namespace Assets.Game.Scripts.LANGame
         private void initOver()
         {
             _flow = GameFlow.Over;
-            ELROREL.Core.Debuger.Log("[LANGameManger]:initOver");
+            ELROREL.Core.Debuger.Log("[LANGameManager]:initOver");
             isPause = true;
             string[] nicknames = new string[players.Count];
             string[] scores = new string[nicknames.Length];

@@ -330,7 +330,7 @@ namespace Assets.Game.Scripts.Player
         }
         #endregion
         #region public methods
-        public static PlayerObject GetPlayerObjectFromCollision(UnityEngine.Collision col)
+        public static PlayerObject GetPlayerObjectFromCollision(Collision col)
         {
             return GetPlayerObjectFromCollider(col.collider);
         }
@@ -338,18 +338,18 @@ namespace Assets.Game.Scripts.Player
         /// <summary>
         /// Returns null unless the collider is tagged "Player" and belongs to a rigidbody.
         /// </summary>
-        public static PlayerObject GetPlayerObjectFromCollider(UnityEngine.Collider col)
+        public static PlayerObject GetPlayerObjectFromCollider(Collider col)
         {
             if (!col.CompareTag("Player") || col.attachedRigidbody == null)
                 return null;
             return col.attachedRigidbody.GetComponent<PlayerObject>();
         }
 
-        public static UnityEngine.AI.NavMeshPath GetNavMeshPath(Vector3 sourcePosition, Vector3 targetPosition)
+        public static NavMeshPath GetNavMeshPath(Vector3 sourcePosition, Vector3 targetPosition)
         {
-            UnityEngine.AI.NavMeshPath path = new UnityEngine.AI.NavMeshPath();
+            NavMeshPath path = new NavMeshPath();
             // Area mask -1 allows every NavMesh area.
-            UnityEngine.AI.NavMesh.CalculatePath(sourcePosition, targetPosition, -1, path);
+            NavMesh.CalculatePath(sourcePosition, targetPosition, -1, path);
             return path;
         }
 
