@@ -5,7 +5,6 @@ using Assets.Game.Scripts.Data;
 using System.Linq;
 using Assets.Game.Scripts.GameLogicSystem;
 using Assets.Game.Scripts.Player.Computer;
-using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
@@ -87,7 +86,7 @@ namespace Tests
         public void FreeGoldWithNoVideoLoadedFailsThenAWatchedOneOpensTheBoxAndWaitsTheIntervalOfTheClaimCount()
         {
             ToResults(0, d => d.getGoldBoxNumber = 1);
-            AdService.Fill = true;
+            Do("ad fill");
             string failed = Do("press but_PlayAd", "show");
             Assert.Contains("Alert=\"Video load failed\"", failed);
             Assert.DoesNotContain("UIGoldBox", failed);

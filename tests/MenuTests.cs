@@ -110,7 +110,7 @@ namespace Tests
         [Fact]
         public void GoldBoxAddsItsGoldOnlyWhenOpenedAndContinueReturns()
         {
-            AdService.Fill = true;
+            Do("ad fill");
             ToResults(0);
             Assert.Contains("lab_GetGold=\"200\"", Do("press but_PlayAd", "show"));
             Do("press but_Open");

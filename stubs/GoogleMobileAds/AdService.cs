@@ -1,9 +1,9 @@
-// Stand-in for the Google Mobile Ads service (GoogleMobileAds.Api): no ad is ever filled unless a test sets Fill.
+// Stand-in for the Google Mobile Ads service (GoogleMobileAds.Api): no ad is filled until a test or the host's `ad fill` sets Fill.
 using System;
 
 namespace GoogleMobileAds.Api
 {
-    // Stand-in only, not SDK API: tests set Fill = true to make later ad requests load; nothing else sets it.
+    // Stand-in only, not SDK API: tests or the host's `ad fill` set Fill = true to make later ad requests load.
     public static class AdService
     {
         public static bool Fill;
